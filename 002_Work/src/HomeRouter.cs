@@ -1,0 +1,36 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Work
+{
+    internal class HomeRouter : IHomeRouter
+    {
+        private IHomeView _view;
+
+        public HomeRouter(IHomeView view)
+        {
+            _view = view;
+        }
+        
+        public async Task GoToPhasesPage()
+        {
+            // ConfigureAwait(false) means code after the push may not resume on the UI thread.
+            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.PhasesPage(Work.Models.WorkTypeEnum.TIMETRACKER), true).ConfigureAwait(false);
+        }
+
+        public async Task GoToWorkPage()
+        {
+            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.WorkPage(), true).ConfigureAwait(false);
+        }
+
+        public async Task GoToHistoryPage(Helpers.Enums.WorkStatus status)
+        {
+            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.HistoryPage(status), true).ConfigureAwait(false);
+        }
+
+        public async Task GoBack()
+        {
+           await _view.CurrentPage.Navigation.PopAsync().ConfigureAwait(false);
+        }
+    }
+}

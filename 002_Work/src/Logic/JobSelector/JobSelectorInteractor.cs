@@ -1,0 +1,19 @@
+using Work.Models;
+using Xamarin.Essentials;
+using Work.Utils;
+
+namespace Work.Logic.JobSelector
+{
+    /// <summary>
+    /// Holds the presenter for output callbacks.
+    /// </summary>
+    public class JobSelectorInteractor : IJobSelectorInteractor
+    {
+        private IJobSelectorOutputActionPresenter _presenter;
+
+        public JobSelectorInteractor(IJobSelectorOutputActionPresenter presenter)
+        {
+            _presenter = presenter;
+        }
+    }
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Work
+{
+    #region Contract
+    // Contratto tra View e Presenter
+    // Definisce le azioni che la View può fare inerenti a ManualWork,
+    // e anche le azioni che il Presenter può fare nei
+    // confronti della View
+
+    // Struttura apparente
+    // View.Action() -->Presenter.Action()-->Router/Interactor.Action()
+    // Interactor.Action()-->Presenter.Action()-->View.Action()
+
+    // Azioni che la View può fare sul Presenter(Input)
+    interface IManualWorkInputActionPresenter 
+    {
+        void ActionLoadData();
+        void ActionGoBack();
+        void ActionGoToHistory(WorkStatus status);
+        TechnicianProjectRequest ActionCheckForConcurrentTimes(TimeSpan newStart, TimeSpan newEnd, TechnicianProjectRequest model);
+        void ActionInsertWork(TechnicianProjectRequest dataRequest);
+    }
+    // Azioni che il Presenter può fare sulla View
+    interface IManualWorkOutputActionView 
+    {
+        void UpdateStartTime(bool hasUpdateConflict = false);
+    }
+    // Azioni che l'Interactor può fare sul Presenter
+    interface IManualWorkOutputActionPresenter 
+    {
+        void ActionGoBack();
+        void ActionGetHistoryDataFromServerError(WorkException exception);
+        void ActionGetHistoryDataFromServerSuccess();
+        void ActionInsertWorkSuccess();
+    }
+    // Azioni che il Presenter può fare sulla Interactor
+    interface IManualWorkOutputPresenterInteractor
+    {
+        
+    }
+
+    // Contratto di view
+    interface IManualWorkView
+    {
+        Page CurrentPage { get; }
+        void UpdateStartTime(bool hasUpdateConflict = false);
+    }
+    #endregion
+    /// <summary>
+    /// Holds the technician's entries for today and checks new times against them.
+    /// </summary>
+    class ManualWorkPresenter : IManualWorkInputActionPresenter, IManualWorkOutputActionPresenter
+    {
+        #region Lifecycle
+        #region Fields
+        private IManualWorkView _view;
+        private IManualWorkRouter _router;
+        private IManualWorkInteractor _interactor;
+        #endregion
+
+        #region Properties
+        public System.Collections.Generic.List<TechnicianProjectRequest> WorkDataList { get; } = new System.Collections.Generic.List<TechnicianProjectRequest>();
+        #endregion
+
+        public ManualWorkPresenter(IManualWorkView view)
+        {
+            _view = view;
+            _router = new ManualWorkRouter(view);
+            _interactor = new ManualWorkInteractor(this);
+            // Loading starts in the constructor: local data is shown first and the server refresh
+            // replaces it when it completes.
+            ActionLoadData();
+        }
+        #endregion
+
+        #region Logic
+        public void ActionGoBack()
+        {
+            _router.GoBack();
+        }
+
+        public void ActionLoadData()
+        {
+            ActionGetLocalData();
+            _interactor.GetHistoryDataFromServer();
+        }
+
+        public void ActionGetLocalData()
+        {
+            var localData = SessionManager.Instance.LoadWorkData();
+            var techList = Managers.DbSqliteManager.Instance.SelectTechnicianProjectRequestList(true, true);
+            if (localData != null && localData.WorkSent != null && localData.WorkSent.Count() > 0)
+            {
+                // Only entries whose Date parses and equals today are kept; unparsable dates are
+                // dropped.
+                var list = localData.WorkSent.Where(x => x.Date.ToDate().HasValue && x.Date.ToDate().Value.Equals(DateTime.Today));
+                WorkDataList.Clear();
+                WorkDataList.AddRange(list);
+                _view.UpdateStartTime();
+            }
+            else
+            {
+                if (localData != null && techList != null)
+                {
+                    // Fallback from the database when there is no sent history; rows are added
+                    // only if at least one is marked sent, and WorkDataList is not cleared first,
+                    // so repeated calls can add duplicates.
+                    if (techList.Any(x => x.Sent))
+                    {
+                        WorkDataList.AddRange(techList);
+                        _view.UpdateStartTime();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Server errors are ignored; the screen keeps whatever local data was loaded.
+        /// </summary>
+        public void ActionGetHistoryDataFromServerError(WorkException exception)
+        {
+        }
+
+        public void ActionGetHistoryDataFromServerSuccess()
+        {
+            ActionGetLocalData();
+        }
+
+        public void ActionGoToHistory(WorkStatus status)
+        {
+            _router.OpenHistoryPage(status);
+        }
+
+        public TechnicianProjectRequest ActionCheckForConcurrentTimes(TimeSpan newStart, TimeSpan newEnd, TechnicianProjectRequest model)
+        {
+            // When either side has a server id, entries are compared by that id and the edited one
+            // is excluded; when both are 0, only the entry with the same local Id is checked.
+            var listToCheck = WorkDataList.Where(i => (i.IdTechnicianProject != 0 || model.IdTechnicianProject != 0) ? (i.IdTechnicianProject != model.IdTechnicianProject) : (i.Id == model.Id));
+            foreach (var item in listToCheck)
+            {
+                var localStart = item.FromTime.ToTime();
+                var localStop = item.ToTime.ToTime();
+
+                // An overlap is found when either new endpoint falls inside an existing slot,
+                // bounds included: 10:00 touching a slot ending at 10:00 counts. A new slot fully
+                // enclosing an existing one, e.g. 08:00–12:00 around 09:00–10:00, is not found.
+                if ((newStart >= localStart && newStart <= localStop) ||
+                    (newEnd >= localStart && newEnd <= localStop))
+                {
+                    // Only the first overlapping entry is returned; null means no conflict.
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        public void ActionInsertWork(TechnicianProjectRequest dataRequest)
+        {
+            _interactor.InsertWork(dataRequest);
+        }
+
+        /// <summary>
+        /// The page is popped only after the alert is closed.
+        /// </summary>
+        public async void ActionInsertWorkSuccess()
+        {
+            await _view.CurrentPage.DisplayAlert("Avviso", "Inserimento avvenuto con successo", "Chiudi");
+            this.ActionGoBack();
+        }
+        #endregion
+    }
+}
