@@ -16,7 +16,7 @@ namespace Work
             /// Client joins this with a ResourcePath by plain string concatenation, so it must not
             /// end with a separator.
             /// </summary>
-            public static readonly string BaseApi = "https://ims.example/api/work";
+            public static readonly string BaseApi = Environment.GetEnvironmentVariable("WORK_BASE_API") ?? "https://ims.example/api/work";
             public static readonly string BaseRequestApi = "/api.php?";
             public static readonly string appPath = "grt";
             public static readonly string token = "YOUR_API_TOKEN";

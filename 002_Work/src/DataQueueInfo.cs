@@ -18,7 +18,12 @@ namespace Work
             /// <summary>
             /// Wait operation
             /// </summary>
-            WAIT = 1
+            WAIT = 1,
+
+            /// <summary>
+            /// Send a new technician work entry
+            /// </summary>
+            TECHNICIANPROJECT_UPDATE = 2
         }
 
         /// <summary>
@@ -44,7 +49,11 @@ namespace Work
             /// <summary>
             /// failed in send request
             /// </summary>
-            ERRSENT = 3
+            ERRSENT = 3,
+
+            WORKING = SENDING,
+            COMPLETED = SENTOK,
+            ERROR = ERRSENT
         }
     }
 }

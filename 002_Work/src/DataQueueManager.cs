@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Threading;
 using Xamarin.Forms;
@@ -371,7 +372,7 @@ namespace Work
 				return;
 			lock (_lockQueues)
 			{
-				DataQueueRequest request = new DataQueueRequest() { Action = DataQueueInfo.EN_DATAQUEUE_REQUEST_ACTION.TECHNICIANPROJECT_UPDATE, Data = modelRequest };
+				DataQueueRequest request = new DataQueueRequest() { Action = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_ACTION.TECHNICIANPROJECT_UPDATE, Data = modelRequest };
 				// Reading Id makes the request set its Id before it is stored. The Id is later
 				// used to match queue copies.
 				string id = request.Id;  //force to set Id
@@ -464,24 +465,24 @@ namespace Work
 							}
 							// Requests in the WORKING or ERROR state are logged and then sent
 							// again. Only COMPLETED requests are skipped.
-							if (request != null && request.State != DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND)
+							if (request != null && request.State != (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND)
 							{
 								App.TrackError(new Exception($"Stati non corrispondenti ID:{request?.Id} ST:{request?.State.ToString()}<>{DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND.ToString()} nToSend after:{dataQueueToSend.Count.ToString()} OBJ:{request?.ToString()}"));
 								// request done or working, SKIP
-								if (request.State == DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED)
+								if (request.State == (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED)
 									continue;
 							}
 
 							try
 							{
-								switch (requestPeek.Action)
+								switch (requestPeek.GetEnum())
 								{
 									case DataQueueInfo.EN_DATAQUEUE_REQUEST_ACTION.TECHNICIANPROJECT_UPDATE:
 										{
 											// The WORKING state is stored before the remote call,
 											// so an interrupted send shows up as WORKING on the
 											// next load.
-											request.State = DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.WORKING;
+											request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.WORKING;
 											DbSqliteManager.Instance.InsertDataQueueModel(request);
 											var data = (TechnicianProjectRequest)requestPeek.Data;
 											Outcome<TechnicianProjectResponse, WorkException> outcome = await remote.SendTechnicianProjectWork(data);
@@ -490,7 +491,7 @@ namespace Work
 												case OutcomeEvents.success:
 
 													// Manage success
-													request.State = DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED;
+													request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED;
 													// sposto la missione in stato inviato
 													this.Mission.WorkToSend.Remove((TechnicianProjectRequest)data);
 													data.Sent = true;
@@ -514,7 +515,7 @@ namespace Work
 													request.SetError((WorkException)outcome.Error);
 													App.TrackActivity("STATE NOT CHANGED", $"ERR - idTechnician:{((TechnicianProjectRequest)data).IdTechnician.ToString()} idProcessing:{((TechnicianProjectRequest)data).IdProcessing.ToString()} IdProject:{((TechnicianProjectRequest)data).IdProject.ToString()} idResource: {((TechnicianProjectRequest)data).IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
 													// Store request as TOSEND
-													request.State = DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND;
+													request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND;
 													break;
 											}
 											break;
@@ -524,7 +525,7 @@ namespace Work
 							}
 							catch (Exception e1)
 							{
-								request.State = DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.ERROR;
+								request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.ERROR;
 								App.TrackActivity("STATE NOT CHANGED", $"EXCEPTION ERR - action req::{requestPeek.Action.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
 								OnError(new DataException("ERROR SendData", e1));
 							}

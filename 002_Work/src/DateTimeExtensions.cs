@@ -260,7 +260,7 @@ namespace Work
         /// Falls back to the current time when the date cannot be parsed; an unparseable time
         /// string is ignored and the date stays at midnight.
         /// </summary>
-        public static DateTime DateTimeStringConvert(string dateString, string timeString = "")
+        public static DateTime DateTimeStringConvert(this string dateString, string timeString = "")
         {
             try
             {

@@ -19,7 +19,7 @@ namespace Work {
         /// </summary>
         public async void GetHistoryDataFromServer()
         {
-            var request = new Work_ClassLibrary.TechnicianProjectHistoryRequest
+            var request = new TechnicianProjectHistoryRequest
             {
                 IdTechnician = SessionManager.Instance.TechnicianId,
                 NumberOfResults = 50
@@ -39,9 +39,9 @@ namespace Work {
                         // with nothing to do.
                         if (data.WorkSent == null)
                         {
-                            data.WorkSent = new System.Collections.Generic.List<Work_ClassLibrary.TechnicianProjectRequest>() { };
+                            data.WorkSent = new System.Collections.Generic.List<TechnicianProjectRequest>() { };
                         }
-                        foreach(Work_ClassLibrary.TechnicianProjectRequest model in data.WorkSent)
+                        foreach(TechnicianProjectRequest model in data.WorkSent)
                             DbSqliteManager.Instance.DeleteTechnicianProjectModel(model.IdTechnicianProject);
                         data.WorkSent.Clear();
                         _presenter.ActionGetHistoryDataFromServerError(new WorkException(WorkException.Types.invalidData, "No data available"));
@@ -51,19 +51,19 @@ namespace Work {
                         var data = DbSqliteManager.Instance.SelectWorkData();
                         if (data.WorkSent==null)
                         {
-                            data.WorkSent = new System.Collections.Generic.List<Work_ClassLibrary.TechnicianProjectRequest>() { };
+                            data.WorkSent = new System.Collections.Generic.List<TechnicianProjectRequest>() { };
                         }
 
                         // Set to an empty list so the write at the end never stores a missing
                         // pending list.
                         if (data.WorkToSend== null)
                         {
-                            data.WorkToSend = new System.Collections.Generic.List<Work_ClassLibrary.TechnicianProjectRequest>() { };
+                            data.WorkToSend = new System.Collections.Generic.List<TechnicianProjectRequest>() { };
                         }
 
                         // Old sent records are removed first so projects the server no longer
                         // returns do not stay on the device.
-                        foreach (Work_ClassLibrary.TechnicianProjectRequest model in data.WorkSent)
+                        foreach (TechnicianProjectRequest model in data.WorkSent)
                             DbSqliteManager.Instance.DeleteTechnicianProjectModel(model.IdTechnicianProject);
                         data.WorkSent.Clear();
 

@@ -1,4 +1,3 @@
-using HoneywellApp.Services;
 using Rg.Plugins.Popup.Services;
 using System;
 using Xamarin.Forms;

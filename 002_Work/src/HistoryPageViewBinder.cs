@@ -1,14 +1,10 @@
 using System;
 using System.Diagnostics.Contracts;
-using Work.Helpers;
-using Work.Helpers.Enums;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Work.Managers;
-using Work.Views;
-using WorkStatus = Work.Helpers.Enums.WorkStatus;
 using System.Globalization;
 
 namespace Work

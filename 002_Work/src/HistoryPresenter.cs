@@ -13,7 +13,7 @@ namespace Work {
             _router = new HistoryRouter(view);
             _interactor = new HistoryInteractor(this);
 
-            WorkDataList = new ObservableCollection<Work_ClassLibrary.TechnicianProjectRequest> { };
+            WorkDataList = new ObservableCollection<TechnicianProjectRequest> { };
         }
         
         /// <summary>
@@ -37,7 +37,7 @@ namespace Work {
                 // Only records dated today are shown; dates that cannot be parsed are skipped.
                 var data = workdata.WorkSent.Where(d => d.Date.ToDate().HasValue && d.Date.ToDate().Value.Equals(DateTime.Today));
 
-                WorkDataList = new ObservableCollection<Work_ClassLibrary.TechnicianProjectRequest>(data);
+                WorkDataList = new ObservableCollection<TechnicianProjectRequest>(data);
 
                 _view.UpdateWorkList(WorkDataList);
             }
@@ -48,7 +48,7 @@ namespace Work {
             _router.GoBack();
         }
 
-        public ObservableCollection<Work_ClassLibrary.TechnicianProjectRequest> WorkDataList { get; set; }
+        public ObservableCollection<TechnicianProjectRequest> WorkDataList { get; set; }
         
         public bool IsModifyActive { get; set; }
 

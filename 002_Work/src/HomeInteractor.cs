@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Work.Helpers.Enums;
 using Work.Managers;
-using Work.Services;
 
 namespace Work
 {

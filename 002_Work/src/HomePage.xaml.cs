@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing;
-using ZXing.Net.Mobile.Forms;
 using Newtonsoft.Json;
 using ZXing.Mobile;
 

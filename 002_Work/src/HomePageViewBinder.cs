@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Input;
-using Work.Helpers;
 using Xamarin.Forms;
 
 namespace Work

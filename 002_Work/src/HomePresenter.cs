@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Work.Helpers.Enums;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Work.Managers;
@@ -87,7 +86,7 @@ namespace Work
             _router.GoToPhasesPage();
         }
 
-        public void ActionOpenHistoryPage(Helpers.Enums.WorkStatus status)
+        public void ActionOpenHistoryPage(WorkStatus status)
         {
             _router.GoToHistoryPage(status);
         }

@@ -15,17 +15,17 @@ namespace Work
         public async Task GoToPhasesPage()
         {
             // ConfigureAwait(false) means code after the push may not resume on the UI thread.
-            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.PhasesPage(Work.Models.WorkTypeEnum.TIMETRACKER), true).ConfigureAwait(false);
+            await _view.CurrentPage.Navigation.PushSingleAsync(new PhasesPage(Work.Models.WorkTypeEnum.TIMETRACKER), true).ConfigureAwait(false);
         }
 
         public async Task GoToWorkPage()
         {
-            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.WorkPage(), true).ConfigureAwait(false);
+            await _view.CurrentPage.Navigation.PushSingleAsync(new WorkPage(), true).ConfigureAwait(false);
         }
 
-        public async Task GoToHistoryPage(Helpers.Enums.WorkStatus status)
+        public async Task GoToHistoryPage(WorkStatus status)
         {
-            await _view.CurrentPage.Navigation.PushSingleAsync(new Views.HistoryPage(status), true).ConfigureAwait(false);
+            await _view.CurrentPage.Navigation.PushSingleAsync(new HistoryPage(status), true).ConfigureAwait(false);
         }
 
         public async Task GoBack()

@@ -1,4 +1,3 @@
-using Work.Helpers;
 using Xamarin.Forms;
 
 

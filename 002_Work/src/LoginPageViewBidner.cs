@@ -4,61 +4,6 @@ using Xamarin.Forms;
 
 namespace Work
 {
-    #region Contract
-    // Contratto tra View e Presenter
-    // Definisce le azioni che la View può fare inerenti al
-    // Login, e anche le azioni che il Presenter può fare nei
-    // confronti della View
-
-    // Struttura apparente
-    // View.Action() -->Presenter.Action()-->Router/Interactor.Action()
-    // Interactor.Action()-->Presenter.Action()-->View.Action()
-
-    // Azioni che la View può fare sul Presenter(Input)
-    interface ILoginInputActionPresenter
-    {
-        // Azione di login
-        void ActionLogin();
-    }
-    // Azioni che il Presenter può fare sulla View
-    interface ILoginOutputActionView
-    {
-        // Azione di cambio pagina (se la risposta è stata positiva)
-		void ActionGoToSummaryPage();
-        // Azione di abilitazione del login
-        void EnableLogin();
-        // Segnalazione di errore di risposta del login
-        void ActionShowError(string message);
-    }
-    // Azioni che il Preseter può fare sul Router
-    interface ILoginOutputActionPresenter
-    {
-        // Azione di cambio pagina
-        void ActionGoToSummaryPage();
-    }
-    // Azioni che il Presenter può fare sulla Interactor
-    interface ILoginOutputPresenterInteractor
-    {
-        // Azione di cambio pagina (cioè login avvenuto con successo)
-        void ActionGoToSummaryPage();
-        // Segnalazione di errore
-        void ActionShowError(WorkException exception);
-    }
-
-    // Contratto di view
-    interface ILoginView
-    {
-        // Configurazione della tabella se positiva
-        void EnableLogin();
-        // Configurazione delle errore
-        void UpdateErrorMessage(string errorText = null);
-    }
-    //Contratto di presenter
-    public interface ILoginDataPresenter
-    {
-        string LoginUserText { get; set; }
-    }
-    #endregion
     /// <summary>
     /// Binds the login page to a LoginPresenter; the same presenter instance serves as both the
     /// action target and the data holder, so LoginUser reads and writes presenter state directly.

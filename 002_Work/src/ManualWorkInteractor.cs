@@ -2,19 +2,6 @@ using System;
 
 namespace Work
 {
-    #region Contract
-    // Contratto tra Presenter e Interactor
-    // Definisce le azioni che il Presenter può fare
-    // sull'Interactor indipendentemente da chi l'ha
-    // chiamato
-
-    // Azioni che il Presenter può fare sulla Interactor
-    interface IManualWorkInteractor
-    {
-        void GetHistoryDataFromServer();
-        void InsertWork(TechnicianProjectRequest dataRequest);
-    }
-    #endregion
     /// <summary>
     /// Fetches recent history for the current technician and replaces the locally stored sent
     /// entries with it.

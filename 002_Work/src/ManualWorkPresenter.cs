@@ -4,51 +4,6 @@ using Xamarin.Forms;
 
 namespace Work
 {
-    #region Contract
-    // Contratto tra View e Presenter
-    // Definisce le azioni che la View può fare inerenti a ManualWork,
-    // e anche le azioni che il Presenter può fare nei
-    // confronti della View
-
-    // Struttura apparente
-    // View.Action() -->Presenter.Action()-->Router/Interactor.Action()
-    // Interactor.Action()-->Presenter.Action()-->View.Action()
-
-    // Azioni che la View può fare sul Presenter(Input)
-    interface IManualWorkInputActionPresenter 
-    {
-        void ActionLoadData();
-        void ActionGoBack();
-        void ActionGoToHistory(WorkStatus status);
-        TechnicianProjectRequest ActionCheckForConcurrentTimes(TimeSpan newStart, TimeSpan newEnd, TechnicianProjectRequest model);
-        void ActionInsertWork(TechnicianProjectRequest dataRequest);
-    }
-    // Azioni che il Presenter può fare sulla View
-    interface IManualWorkOutputActionView 
-    {
-        void UpdateStartTime(bool hasUpdateConflict = false);
-    }
-    // Azioni che l'Interactor può fare sul Presenter
-    interface IManualWorkOutputActionPresenter 
-    {
-        void ActionGoBack();
-        void ActionGetHistoryDataFromServerError(WorkException exception);
-        void ActionGetHistoryDataFromServerSuccess();
-        void ActionInsertWorkSuccess();
-    }
-    // Azioni che il Presenter può fare sulla Interactor
-    interface IManualWorkOutputPresenterInteractor
-    {
-        
-    }
-
-    // Contratto di view
-    interface IManualWorkView
-    {
-        Page CurrentPage { get; }
-        void UpdateStartTime(bool hasUpdateConflict = false);
-    }
-    #endregion
     /// <summary>
     /// Holds the technician's entries for today and checks new times against them.
     /// </summary>

@@ -4,19 +4,6 @@ using Xamarin.Forms;
 
 namespace Work
 {
-    #region Contract
-    // Contratto tra Presenter e Router
-    // Definisce le azioni che il Presenter può fare
-    // sul Router indipendentemente da chi l'ha
-    // chiamato
-
-    // Azioni che il Presenter può fare sul Router
-    interface IManualWorkRouter
-    {
-        Task OpenHistoryPage(WorkStatus status);
-        Task GoBack();
-    }
-    #endregion
     /// <summary>
     /// Navigates from the page held by the view; both calls use its navigation stack.
     /// </summary>

@@ -294,7 +294,7 @@ namespace Work
             int newFromTime = int.Parse(Model.FromTime);
             int newToTime = int.Parse(Model.ToTime);
             TechnicianProjectUpdateRequest updateModel = new TechnicianProjectUpdateRequest { FromTime = newFromTime, ToTime = newToTime, Time = Model.Time, Time2 = Model.Time2, Date = Model.Date, IdProcessing = Model.IdProcessing, IdResource = Model.IdResource, IdProject = Model.IdProject, IdTechnician = Model.IdTechnician, IdTechnicianProject = Model.IdTechnicianProject, Note = string.IsNullOrEmpty(notes) ? "" : notes };
-            Outcome<WSResponse, ProcessingException> response = await RemoteDataManager.Instance.WorkDataService.UpdateTechnicianProjectWork(updateModel);
+            var response = await RemoteDataManager.Instance.WorkDataService.UpdateTechnicianProjectWork(updateModel);
 
             switch (response.Event)
             {

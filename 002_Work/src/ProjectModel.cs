@@ -35,7 +35,7 @@ namespace Work
             }
             catch (ArgumentNullException e)
             {
-                App.TrackError(e);
+                Work.App.TrackError(e);
                 return;
             }
         }

@@ -45,7 +45,7 @@ namespace Work
 			var parameterRemote = new ParameterRemote(new Client());
 			this.ParameterDataService = new ParameterDataService(parameterRemote);
 
-			var versionRemote = new VersionRemote(new Client());
+			var versionRemote = new VersionRemote(new Client(true));
 			this.VersionDataService = new VersionDataService(versionRemote);
 		}
 

@@ -21,6 +21,14 @@ namespace Work.Logic
         void ActionGoToScanWorkPage();
     }
 
+    public interface IProjectSelectorInteractor
+    {
+    }
+
+    public interface IProjectSelectorOutputActionPresenter
+    {
+    }
+
     public interface IProjectSelectorRouter
     {
         Task GoBack();

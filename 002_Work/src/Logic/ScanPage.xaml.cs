@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZXing.Mobile;
-using ZXing.Net.Mobile.Forms;
 
 using Work.Models;
 using Work.Pages;

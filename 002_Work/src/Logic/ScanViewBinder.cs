@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using System.Linq;
-using Work.Utils;
 using System.Globalization;
 using Work.Models;
 using Rg.Plugins.Popup.Services;
@@ -12,16 +11,11 @@ using Newtonsoft.Json;
 using Microsoft.Data.Sqlite;
 using Honeywell.AIDC.CrossPlatform;
 using Microsoft.AppCenter.Analytics;
-using Work.Repository;
 using System.Net.Http;
-using ZXing.Net.Mobile.Forms;
-using static Work.Utils.Enum;
 using System.Net.NetworkInformation;
 using Microsoft.AppCenter;
 using System.Windows.Input;
 using Work.Logic.JobSelector;
-using Work.Services;
-using Work.Utils.SyncLogger;
 
 namespace Work.Logic
 {

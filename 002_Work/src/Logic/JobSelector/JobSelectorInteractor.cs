@@ -1,6 +1,5 @@
 using Work.Models;
 using Xamarin.Essentials;
-using Work.Utils;
 
 namespace Work.Logic.JobSelector
 {

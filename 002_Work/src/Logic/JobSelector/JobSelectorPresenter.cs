@@ -1,6 +1,4 @@
-using Work.Logic.Interfaces;
 using Work.Models;
-using Work.Utils;
 using Xamarin.Essentials;
 using System;
 using Rg.Plugins.Popup.Services;

@@ -13,6 +13,18 @@ namespace Work.Logic.JobSelector
         void ActionOpenProjectSelectorPage();
     }
 
+    public interface IJobSelectorInteractor
+    {
+    }
+
+    public interface IJobSelectorOutputActionPresenter
+    {
+    }
+
+    public interface IJobSelectorDataPresenter
+    {
+    }
+
     public interface IJobSelectorRouter
     {
         Task Logout();

@@ -8,7 +8,6 @@ namespace Work
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using ZXing.Net.Mobile.Forms;
 
     /// <summary>
     /// Binds WorkPage to a WorkPresenter and exposes timer state, button captions and session
