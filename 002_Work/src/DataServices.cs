@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Work.Managers;
 using Work.Models;
 
 namespace Work
@@ -51,7 +52,8 @@ namespace Work
     }
 
     /// <summary>
-    /// Work calls, handed on to the remote.
+    /// Work calls, handed on to the remote. The activities and projects that come back are kept
+    /// in the local database, where they are read while offline.
     /// </summary>
     public class WorkService : IWorkService
     {
@@ -62,10 +64,31 @@ namespace Work
             _remote = remote;
         }
 
-        public Task<Outcome<List<ProcessingModel>, ProcessingException>> GetProcessingList(TechnicianModel technicianModel) => _remote.GetProcessingList(technicianModel);
+        public async Task<Outcome<List<ProcessingModel>, ProcessingException>> GetProcessingList(TechnicianModel technicianModel)
+        {
+            var outcome = await _remote.GetProcessingList(technicianModel);
+            if (outcome.Event == OutcomeEvents.success)
+            {
+                DbSqliteManager.Instance.DeleteProcessingModelList();
+                DbSqliteManager.Instance.InsertProcessingModelList(outcome.Element);
+            }
+            return outcome;
+        }
+
         public Task<Outcome<ScanModelResponse, ProcessingException>> GetProcessingProjectDetailList(TechnicianModel technicianModel) => _remote.GetProcessingProjectDetailList(technicianModel);
         public Task<Outcome<UpdateScanModelResponse, ProcessingException>> UpdateProcessingProjectDetailList(ScanModel data) => _remote.UpdateProcessingProjectDetailList(data);
-        public Task<Outcome<List<ProjectModel>, ProcessingException>> GetProjectList(TechnicianModel technicianModel, ProcessingModel processingData, ProcessingResource processingResource = null) => _remote.GetProjectList(technicianModel, processingData, processingResource);
+
+        public async Task<Outcome<List<ProjectModel>, ProcessingException>> GetProjectList(TechnicianModel technicianModel, ProcessingModel processingData, ProcessingResource processingResource = null)
+        {
+            var outcome = await _remote.GetProjectList(technicianModel, processingData, processingResource);
+            if (outcome.Event == OutcomeEvents.success)
+            {
+                DbSqliteManager.Instance.DeleteProjectModelList();
+                DbSqliteManager.Instance.InsertProjectModelList(outcome.Element);
+            }
+            return outcome;
+        }
+
         public Task<Outcome<TechnicianProjectHistoryResponse, WorkException>> GetTechnicianProjectHistory(TechnicianProjectHistoryRequest data) => _remote.GetTechnicianProjectHistory(data);
         public Task<Outcome<TechnicianProjectResponse, WorkException>> SendTechnicianProjectWork(TechnicianProjectRequest projectData) => _remote.SendTechnicianProjectWork(projectData);
         public Task<Outcome<TechnicianProjectResponse, WorkException>> UpdateTechnicianProjectWork(TechnicianProjectUpdateRequest data) => _remote.UpdateTechnicianProjectWork(data);

@@ -301,6 +301,7 @@ namespace Work
             OnPropertyChanged("SelectedResourceText");
             OnPropertyChanged("IsHistoryButtonVisible");
             IsProcessingActivitySelected = true;
+            OpenPhasesPage();
         }
 
         /// <summary>

@@ -33,6 +33,7 @@ namespace Work
             // set to false in ExecuteLogin.
             LoginCommand = new Command(this.ExecuteLogin);
             this.LoginErrorIsVisible = false;
+            EnableLogin();
         }
         public string LoginUser
         {

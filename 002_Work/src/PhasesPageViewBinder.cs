@@ -174,7 +174,7 @@ internal class PhasesPageViewBinder: BaseViewModel, IPhasesView
                 return false;
             // This dereferences the selected resource and processing, so both must be set whenever
             // a project is selected.
-            if (DbSqliteManager.Instance.SelectWorkTimerData(SessionManager.Instance.SelectedProjectData.IdProject, SessionManager.Instance.SelectedProcessingResource.IdResource, SessionManager.Instance.SelectedProcessingData.IdProcessing, SessionManager.Instance.TechnicianId) != null)
+            if (DbSqliteManager.Instance.SelectWorkTimerData(SessionManager.Instance.SelectedProjectData.IdProject, SessionManager.Instance.SelectedProcessingResource?.IdResource, SessionManager.Instance.SelectedProcessingData.IdProcessing, SessionManager.Instance.TechnicianId) != null)
                 return false;
 
             return true;

@@ -155,14 +155,14 @@ namespace Work
 
 		/// <summary>
 		/// With default arguments the current selection is used. That path needs
-		/// SelectedProcessingResource and SelectedProcessingData to be non-null as well.
+		/// SelectedProcessingData to be non-null as well; without a resource it looks for none.
 		/// </summary>
 		public WorkTimerModel LoadWorkTimerData(int orderId = -1, int processingId = -1, int? resourceId = -1)
 		{
 			if (orderId < 0 && SelectedProjectData!= null)
 			{
 				orderId = SelectedProjectData.IdProject;
-				resourceId = SelectedProcessingResource.IdResource;
+				resourceId = SelectedProcessingResource?.IdResource;
 				processingId = SelectedProcessingData.IdProcessing;
 			}
 			return DbSqliteManager.Instance.SelectWorkTimerData(orderId, resourceId, processingId, SessionManager.Instance.TechnicianId);

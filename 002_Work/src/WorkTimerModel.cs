@@ -62,7 +62,7 @@ namespace Work
             Technician = SessionManager.Instance.Technician;
             ProjectId = SessionManager.Instance.SelectedProjectData.IdProject;
             ProcessingId = SessionManager.Instance.SelectedProcessingData.IdProcessing;
-            ProcessingResourceId = SessionManager.Instance.SelectedProcessingResource.IdResource;
+            ProcessingResourceId = SessionManager.Instance.SelectedProcessingResource?.IdResource;
         }
         /** END PERSISTENCE **/
 

@@ -1705,8 +1705,8 @@ namespace Work.Managers
         }
 
         /// <summary>
-        /// Technician must be set on the model. When ProcessingResourceId is null, the idProcessing
-        /// column is left out of the insert.
+        /// Technician must be set on the model. When ProcessingResourceId is null, the
+        /// idProcessingResource column is left out of the insert.
         /// </summary>
         public bool InsertWorkTimerData(WorkTimerModel model)
         {
@@ -1730,10 +1730,10 @@ namespace Work.Managers
                         else
                         {
                             queryString = "INSERT OR REPLACE INTO " + _workTimerTable + "(id, createdAt, updatedAt, " +
-                                              "idTechnician, idResource, idProcessingResource, idProject, startTime, endTime, pauseDateTime, " +
+                                              "idTechnician, idProcessing, idResource, idProject, startTime, endTime, pauseDateTime, " +
                                               "workStarted, workPaused, workCompleted)" +
                                               $"VALUES('{Escape(model.Id)}','{model.CreatedAt}','{model.UpdatedAt}'," +
-                                              $"       {model.Technician.IdTechnician},{model.ResourceId}, {model.ProcessingResourceId},{model.ProjectId},'{model.StartTime}','{model.EndTime}','{model.PauseDateTime}'," +
+                                              $"       {model.Technician.IdTechnician},{model.ProcessingId},{model.ResourceId},{model.ProjectId},'{model.StartTime}','{model.EndTime}','{model.PauseDateTime}'," +
                                               $"       {model.WorkStarted},{model.WorkPaused},{model.WorkCompleted})";
                         }
                         CreateCommand(queryString, "InsertWorkTimerData");
@@ -1748,7 +1748,8 @@ namespace Work.Managers
                         foreach (var item in model.PauseTimes)
                         {
                             queryString = "INSERT OR REPLACE INTO " + _pauseTimesTable + "(id, idWorkTimer, startTime, endTime)" +
-                                        "VALUES('" + item.Id + "'," + model.Id + "," + item.Key + "," + item.Value + ")";
+                                        "VALUES('" + item.Id + "','" + model.Id + "','" + item.Key + "','" + item.Value + "')";
+                            CreateCommand(queryString, "InsertWorkTimerData");
                         }
 
                         return true;
@@ -1765,7 +1766,8 @@ namespace Work.Managers
 
         /// <summary>
         /// When resourceId is null the resource is not part of the filter, so a timer with any
-        /// resource matches. Returns null when nothing matches.
+        /// resource matches. Returns null when nothing matches. Times were written in the current
+        /// culture and are read back the same way.
         /// </summary>
         public WorkTimerModel SelectWorkTimerData(int projectId, int? resourceId, int processingId, int technicianId)
         {
@@ -1777,7 +1779,7 @@ namespace Work.Managers
                     string queryText;
                     if (resourceId != null)
                     {
-                        queryText = $"SELECT * FROM {_workTimerTable} WHERE idProject = {projectId} AND idResource = {resourceId.Value} AND idProcessing = {processingId} AND idTechnician = {technicianId}";
+                        queryText = $"SELECT * FROM {_workTimerTable} WHERE idProject = {projectId} AND idProcessingResource = {resourceId.Value} AND idProcessing = {processingId} AND idTechnician = {technicianId}";
                     }
                     else {
                         queryText = $"SELECT * FROM {_workTimerTable} WHERE idProject = {projectId} AND idProcessing = {processingId} AND idTechnician = {technicianId}";
@@ -1794,17 +1796,17 @@ namespace Work.Managers
                             while (reader.Read())
                             {
                                 workTimerModel.Id = reader.GetString(0);
-                                workTimerModel.CreatedAt = reader.GetDateTime(1);
-                                workTimerModel.UpdatedAt = reader.GetDateTime(2);
+                                workTimerModel.CreatedAt = (DateTimeOffset)ReadDateTime(reader, 1);
+                                workTimerModel.UpdatedAt = (DateTimeOffset)ReadDateTime(reader, 2);
                                 workTimerModel.ProcessingId = reader.GetInt32(4);
-                                workTimerModel.ProcessingResourceId = reader.GetInt32(5);
+                                workTimerModel.ProcessingResourceId = reader.IsDBNull(5) ? (int?)null : reader.GetInt32(5);
                                 workTimerModel.ProjectId = reader.GetInt32(6);
-                                workTimerModel.StartTime = reader.GetDateTime(6);
-                                workTimerModel.EndTime = reader.GetDateTime(6);
-                                workTimerModel.PauseDateTime = reader.GetDateTime(6);
-                                workTimerModel.WorkStarted = reader.GetBoolean(6);
-                                workTimerModel.WorkPaused = reader.GetBoolean(6);
-                                workTimerModel.WorkCompleted = reader.GetBoolean(6);
+                                workTimerModel.StartTime = ReadDateTime(reader, 8);
+                                workTimerModel.EndTime = ReadDateTime(reader, 9);
+                                workTimerModel.PauseDateTime = ReadDateTime(reader, 10);
+                                workTimerModel.WorkStarted = reader.GetBoolean(11);
+                                workTimerModel.WorkPaused = reader.GetBoolean(12);
+                                workTimerModel.WorkCompleted = reader.GetBoolean(13);
                                 workTimerModel.Technician = SelectTechnician(technicianId);
                             }
 
@@ -1832,6 +1834,12 @@ namespace Work.Managers
                 App.TrackError(e);
                 return null;
             }
+        }
+
+        private static DateTimeOffset? ReadDateTime(SqliteDataReader reader, int column)
+        {
+            var text = reader.IsDBNull(column) ? null : reader.GetString(column);
+            return string.IsNullOrEmpty(text) ? (DateTimeOffset?)null : DateTimeOffset.Parse(text, CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -1885,13 +1893,13 @@ namespace Work.Managers
                 using (var connection = new SqliteConnection(_dbConnectionString))
                 {
                     connection.Open();
-                    using (var cmd = new SqliteCommand("SELECT * FROM " + _workTimerTable + " WHERE idWorkTimer = '" + Escape(workTimerId) + "'", connection))
+                    using (var cmd = new SqliteCommand("SELECT * FROM " + _pauseTimesTable + " WHERE idWorkTimer = '" + Escape(workTimerId) + "'", connection))
                     {
                         using (SqliteDataReader reader = cmd.ExecuteReader())
                         {
                             if (!reader.HasRows)
                             {
-                                return null;
+                                return new List<RealmDictionary>();
                             }
                             var pauseTimes = new List<RealmDictionary>();
                             while (reader.Read())
@@ -1899,8 +1907,8 @@ namespace Work.Managers
                                 pauseTimes.Add(new RealmDictionary()
                                 {
                                     Id = reader.GetString(0),
-                                    Key = reader.GetString(1),
-                                    Value = reader.GetString(2)
+                                    Key = reader.GetString(2),
+                                    Value = reader.GetString(3)
                                 });
 
                             }
@@ -1927,6 +1935,8 @@ namespace Work.Managers
             {
                 if (File.Exists(_dbPath))
                 {
+                    // Pooled connections would go on writing to the deleted file.
+                    SqliteConnection.ClearAllPools();
                     File.Delete(_dbPath);
                 }
             }
