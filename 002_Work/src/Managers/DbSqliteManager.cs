@@ -1590,9 +1590,7 @@ namespace Work.Managers
                             while (reader.Read())
                             {
                                 workData.Id = reader.GetString(0);
-                                // Reads the technician with no id filter, so with several stored
-                                // technicians the last row read is used.
-                                workData.Technician = SelectTechnician();
+                                workData.Technician = SelectTechnician(reader.GetInt32(1));
                                 workData.IsWorking = reader.GetBoolean(2);
                             }
 
