@@ -83,6 +83,8 @@ namespace Work
 
         public void ConnectivityTransformation()
         {
+            OnPropertyChanged(nameof(ConnectionStatusImage));
+            OnPropertyChanged(nameof(IsConnectionActive));
         }
 
         public bool IsShowHideWorkVisible => false;

@@ -31,8 +31,7 @@ namespace Work {
         {
             var workdata = SessionManager.Instance.LoadWorkData();
 
-            // With no saved records the view is not updated and keeps its previous list.
-            if(workdata != null && workdata.WorkSent != null && workdata.WorkSent.Count() > 0)
+            if(workdata != null && workdata.WorkSent != null)
             {
                 // Only records dated today are shown; dates that cannot be parsed are skipped.
                 var data = workdata.WorkSent.Where(d => d.Date.ToDate().HasValue && d.Date.ToDate().Value.Equals(DateTime.Today));

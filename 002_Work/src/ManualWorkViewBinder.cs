@@ -209,8 +209,8 @@ namespace Work
         /// </summary>
         public void UpdateTimeData(string endHour, string endMin, string startHour, string startMin)
         {
-            Model.ToTime = string.Format(CultureInfo.CurrentCulture, $"{endHour}{endMin}00");
-            Model.FromTime = string.Format(CultureInfo.CurrentCulture, $"{startHour}{startMin}00");
+            Model.ToTime = string.Format(CultureInfo.CurrentCulture, $"{endHour}{endMin.PadLeft(2, '0')}00");
+            Model.FromTime = string.Format(CultureInfo.CurrentCulture, $"{startHour}{startMin.PadLeft(2, '0')}00");
 
             TimeSpan st = DateTimeExtensions.FromhhmmToTimespan(startHour, startMin);
             TimeSpan end = DateTimeExtensions.FromhhmmToTimespan(endHour, endMin);
@@ -269,8 +269,8 @@ namespace Work
 
             // Fields are written only after the overlap check so a cancelled confirm leaves no
             // changes.
-            Model.ToTime = string.Format(CultureInfo.CurrentCulture, $"{endH}{endM}00");
-            Model.FromTime = string.Format(CultureInfo.CurrentCulture, $"{startH}{startM}00");
+            Model.ToTime = string.Format(CultureInfo.CurrentCulture, $"{endH}{endM.PadLeft(2, '0')}00");
+            Model.FromTime = string.Format(CultureInfo.CurrentCulture, $"{startH}{startM.PadLeft(2, '0')}00");
 
             Model.Time = (int)end.Subtract(st).TotalMinutes;
             DbSqliteManager.Instance.InsertTechnicianProjectModel(Model);

@@ -20,8 +20,7 @@ namespace Work
 
         public async void GetProjectData()
         {
-            // ConfigureAwait(false) means the presenter callbacks below can run off the UI thread.
-            Outcome<ScanModelResponse, ProcessingException> response = await RemoteDataManager.Instance.WorkDataService.GetProcessingProjectDetailList(SessionManager.Instance.Technician).ConfigureAwait(false);
+            Outcome<ScanModelResponse, ProcessingException> response = await RemoteDataManager.Instance.WorkDataService.GetProcessingProjectDetailList(SessionManager.Instance.Technician).ConfigureAwait(true);
 
             switch (response.Event)
             {

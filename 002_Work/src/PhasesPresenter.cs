@@ -85,14 +85,12 @@ namespace Work
         }
 
         /// <summary>
-        /// Both list properties get the same new collection, so any filtering done later on
-        /// ProcessingProjectsList also changes the unfiltered one unless that one is replaced
-        /// first.
+        /// Keeps the whole list for the search and shows its active projects.
         /// </summary>
         public void ActionGetProjectDataCompleted(ScanModelResponse data)
         {
             UnfilteredProcessingProjectsList = new ObservableCollection<ProcessingProjectDetailModel>(data.Root.Data);
-            ProcessingProjectsList = UnfilteredProcessingProjectsList;
+            ProcessingProjectsList = new ObservableCollection<ProcessingProjectDetailModel>(UnfilteredProcessingProjectsList.Where(p => p.ActiveProject.Equals("1", StringComparison.InvariantCultureIgnoreCase)));
             _view.ReloadData(ProcessingProjectsList);
         }
 

@@ -18,6 +18,8 @@ namespace Rg.Plugins.Popup.Services
         {
             await page.AppearingAnimationBegin();
             await Navigation.PushModalAsync(page, animate);
+            // The popup is on screen, and has appeared, once the push is done.
+            ((IPageController)page).SendAppearing();
             await page.AppearingAnimationEnd();
         }
 
