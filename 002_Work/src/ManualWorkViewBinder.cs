@@ -123,7 +123,7 @@ namespace Work
 
         public void ConnectivityTransformation()
         {
-            //do nothing
+            OnPropertyChanged(nameof(ConnectionStatusImage));
         }
 
         public bool IsRefreshVisible => false;

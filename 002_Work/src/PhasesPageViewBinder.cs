@@ -96,6 +96,7 @@ internal class PhasesPageViewBinder: BaseViewModel, IPhasesView
 
     public void ConnectivityTransformation()
     {
+        OnPropertyChanged(nameof(ConnectionStatusImage));
     }
 
     #endregion

@@ -90,6 +90,7 @@ namespace Work
 
         public void ConnectivityTransformation()
         {
+            OnPropertyChanged(nameof(ConnectionStatusImage));
         }
 
         public bool IsRefreshVisible
