@@ -104,6 +104,9 @@ namespace Work.Tests
         public string RunLoggedIn(string pin, params string[] commands) =>
             Run(new[] { $"type LoginUserEntry {pin}", "tap LOGIN", "wait 1" }.Concat(commands).ToArray());
 
+        /// <summary>The pages printed, one after each command, each from its "== PageType ==" line.</summary>
+        public static string[] Pages(string output) => ("\n" + output).Split("\n== ").Skip(1).Select(p => "== " + p).ToArray();
+
         /// <summary>The last page printed.</summary>
         public static string LastPage(string output) => output.Substring(output.LastIndexOf("== ", StringComparison.Ordinal));
 

@@ -7,9 +7,6 @@ namespace Work.Tests
 {
     public class LoginTests
     {
-        /// <summary>The page printed after each command, in command order.</summary>
-        internal static string[] PagesOf(string output) => output.Split("\n== ").Skip(1).ToArray();
-
         internal static long Count(Phone phone, string table)
         {
             using var db = new SqliteConnection($"Data Source={phone.File("work.db")};Pooling=False");
@@ -47,11 +44,11 @@ namespace Work.Tests
         public void WrongOrEmptyPinShowsErrorAndLoginWorksAgain(string pin)
         {
             using var server = new ServerProcess();
-            var pages = PagesOf(new Phone(server).Run($"type LoginUserEntry {pin}", "tap LOGIN", "wait 1",
+            var pages = Phone.Pages(new Phone(server).Run($"type LoginUserEntry {pin}", "tap LOGIN", "wait 1",
                 "type LoginUserEntry 5678", "tap LOGIN", "wait 1"));
-            Assert.StartsWith("LoginPageView ==", pages[2]);
+            Assert.StartsWith("== LoginPageView ==", pages[2]);
             Assert.Contains("Pin errato", pages[2]);
-            Assert.StartsWith("JobSelectorPage ==", pages[5]);
+            Assert.StartsWith("== JobSelectorPage ==", pages[5]);
             Assert.Contains("15 | Bianchi", pages[5]);
         }
 
@@ -60,9 +57,9 @@ namespace Work.Tests
         {
             using var server = new ServerProcess();
             var phone = new Phone(server);
-            var pages = PagesOf(phone.RunLoggedIn("1234", "tap return_1.png", "answer Conferma"));
+            var pages = Phone.Pages(phone.RunLoggedIn("1234", "tap return_1.png", "answer Conferma"));
             Assert.Contains("Vuoi effettuare il logout?", pages[3]);
-            Assert.StartsWith("LoginPageView ==", pages[4]);
+            Assert.StartsWith("== LoginPageView ==", pages[4]);
             Assert.StartsWith("== LoginPageView ==", Phone.LastPage(phone.Run("show")));
         }
 
@@ -71,7 +68,7 @@ namespace Work.Tests
         {
             const string hint = "Connessione internet assente - collegarsi per effettuare il login.";
             using var server = new ServerProcess();
-            var pages = PagesOf(new Phone(server).Run("network off", "wait 8", "network on", "wait 8",
+            var pages = Phone.Pages(new Phone(server).Run("network off", "wait 8", "network on", "wait 8",
                 "type LoginUserEntry 1234", "tap LOGIN", "wait 1", "network off", "wait 11", "network on", "wait 11"));
             Assert.Contains(hint, pages[1]);
             Assert.DoesNotContain(hint, pages[3]);
@@ -84,14 +81,14 @@ namespace Work.Tests
         {
             using var server = new ServerProcess();
             var phone = new Phone(server);
-            var pages = PagesOf(phone.RunLoggedIn("1234", "tap Inserimento tempi", "wait 1", "tap ListView#1#0", "tap ListView#2#0", "wait 1",
+            var pages = Phone.Pages(phone.RunLoggedIn("1234", "tap Inserimento tempi", "wait 1", "tap ListView#1#0", "tap ListView#2#0", "wait 1",
                 "tap ListView#1#0", "tap TIMER", "tap Inizia", "back", "back", "wait 1", "tap delete.png", "answer Annulla"));
-            Assert.StartsWith("HomePage ==", pages.Last());
+            Assert.StartsWith("== HomePage ==", pages.Last());
             Assert.Equal(1, Count(phone, "technician"));
             Assert.Equal(1, Count(phone, "workTimer"));
 
-            pages = PagesOf(phone.Run("tap Inserimento tempi", "wait 1", "tap delete.png", "answer Conferma"));
-            Assert.StartsWith("LoginPageView ==", pages.Last());
+            pages = Phone.Pages(phone.Run("tap Inserimento tempi", "wait 1", "tap delete.png", "answer Conferma"));
+            Assert.StartsWith("== LoginPageView ==", pages.Last());
             Assert.Equal(0, Count(phone, "technician") + Count(phone, "workTimer") + Count(phone, "workData") + Count(phone, "processing"));
             Assert.StartsWith("== LoginPageView ==", Phone.LastPage(phone.Run("show")));
         }

@@ -11,7 +11,7 @@ namespace Work.Tests
         internal static string[] Steps(Phone phone, params string[] commands)
         {
             var output = phone.RunLoggedIn("1234", commands);
-            var pages = ("\n" + output).Split("\n== ").Skip(1).Select(p => "== " + p).ToArray();
+            var pages = Phone.Pages(output);
             Assert.True(pages.Length >= commands.Length + 3, output);
             return pages.Skip(3).ToArray();
         }

@@ -16,16 +16,16 @@ namespace Work.Tests
         public void ActivitiesThenResourcesThenActiveProjects()
         {
             using var server = new ServerProcess();
-            var pages = PagesOf(new Phone(server).RunLoggedIn("1234", Then("back", "tap ListView#1#3", "wait 1")));
-            Assert.StartsWith("HomePage ==", pages[4]);
+            var pages = Phone.Pages(new Phone(server).RunLoggedIn("1234", Then("back", "tap ListView#1#3", "wait 1")));
+            Assert.StartsWith("== HomePage ==", pages[4]);
             Assert.Contains("row ListView#1#3: UFF | - Ufficio tecnico", pages[4]);
             Assert.Contains("row ListView#2#1: SQ2 | - Squadra 2", pages[5]);
-            Assert.StartsWith("PhasesPage ==", pages[7]);
+            Assert.StartsWith("== PhasesPage ==", pages[7]);
             Assert.Contains("Montaggio | Squadra 1", pages[7]);
             Assert.Equal(1, pages[7].Split("row ").Length - 1);
             Assert.Contains("C24-040 | - Cucina Verdi | Verdi Mario", pages[7]);
             // An activity without resources opens its projects at once.
-            Assert.StartsWith("PhasesPage ==", pages[10]);
+            Assert.StartsWith("== PhasesPage ==", pages[10]);
             Assert.Contains("row ListView#1#0: INT-070 | - Progettazione", pages[10]);
         }
 
@@ -33,7 +33,7 @@ namespace Work.Tests
         public void SearchAndClosedProjects()
         {
             using var server = new ServerProcess();
-            var pages = PagesOf(new Phone(server).RunLoggedIn("1234", Then("tap Mostra Chiusi", "type SearchBar#1 neri", "type SearchBar#1 ", "tap Nascondi chiusi")));
+            var pages = Phone.Pages(new Phone(server).RunLoggedIn("1234", Then("tap Mostra Chiusi", "type SearchBar#1 neri", "type SearchBar#1 ", "tap Nascondi chiusi")));
             Assert.Contains("C24-041 | - Armadio Neri", pages[8]);
             Assert.Contains("C24-040", pages[8]);
             Assert.DoesNotContain("C24-040", pages[9]);
@@ -59,10 +59,10 @@ namespace Work.Tests
         public void TimerGoesOnAfterLeavingAndWithoutResource()
         {
             using var server = new ServerProcess();
-            var pages = PagesOf(new Phone(server).RunLoggedIn("1234", "tap Inserimento tempi", "wait 1", "tap ListView#1#3", "wait 1",
+            var pages = Phone.Pages(new Phone(server).RunLoggedIn("1234", "tap Inserimento tempi", "wait 1", "tap ListView#1#3", "wait 1",
                 "tap ListView#1#0", "tap TIMER", "tap Inizia", "wait 3", "back", "tap ListView#1#0", "tap TIMER",
                 "tap Termina", "answer Conferma", "wait 2"));
-            Assert.StartsWith("WorkPage ==", pages[13]);
+            Assert.StartsWith("== WorkPage ==", pages[13]);
             Assert.Contains("In corso", pages[13]);
             Assert.Matches(@"00:00:(0[3-9]|[1-5]\d)", pages[13]);
             Assert.Contains("button: Termina", pages[13]);
@@ -78,11 +78,11 @@ namespace Work.Tests
             var phone = new Phone(server);
             phone.RunLoggedIn("1234", ToProjects);
             server.Dispose(); // from here on only the local copy answers
-            var pages = PagesOf(phone.Run("tap Inserimento tempi", "wait 1", "network off", "tap refresh.png", "wait 1",
+            var pages = Phone.Pages(phone.Run("tap Inserimento tempi", "wait 1", "network off", "tap refresh.png", "wait 1",
                 "tap ListView#1#0", "tap ListView#2#0", "wait 1"));
             Assert.Contains("row ListView#1#0: MON | - Montaggio", pages[4]);
             Assert.Contains("row ListView#2#0: SQ1 | - Squadra 1", pages[5]);
-            Assert.StartsWith("PhasesPage ==", pages[7]);
+            Assert.StartsWith("== PhasesPage ==", pages[7]);
             Assert.Contains("row ListView#1#0: C24-040", pages[7]);
         }
 
