@@ -263,9 +263,10 @@ namespace Work
 			lock (_lockMission)
 			{
 				Mission.WorkToSend.Add(modelRequest);
-				// The existing row for the same IdTechnicianProject is deleted before the insert,
-				// so each technician project keeps one local row.
-				var currentWork = DbSqliteManager.Instance.SelectTechnicianProjectRequest(modelRequest.IdTechnicianProject);
+				// An entry that already has its server id replaces the local row with that id. A new
+				// entry (IdTechnicianProject 0) keeps its own row, keyed by its local Id, which the
+				// insert replaces.
+				var currentWork = modelRequest.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(modelRequest.IdTechnicianProject);
 				if (currentWork != null)
 				{
 					DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);
@@ -500,7 +501,8 @@ namespace Work
 													this.Mission.WorkSent.Add((TechnicianProjectRequest)data);
 													// Salvataggio in db locale
 													DbSqliteManager.Instance.InsertDataQueueModel(request);
-													var currentWork = DbSqliteManager.Instance.SelectTechnicianProjectRequest(((TechnicianProjectRequest)data).IdTechnicianProject);
+													// As in SendWorkDataUpdate, a new entry's row is replaced by its local Id.
+													var currentWork = data.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(((TechnicianProjectRequest)data).IdTechnicianProject);
 													if (currentWork != null)
 													{
 														DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);

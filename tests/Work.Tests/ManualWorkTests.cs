@@ -95,14 +95,22 @@ namespace Work.Tests
         public void EntryMadeOfflineWaitsUntilForcedSend()
         {
             using var server = new ServerProcess();
-            var s = Run(new Phone(server), ToProject, new[] { "network off" }, Entry("13", "00", "14", "00"),
-                new[] { "answer Chiudi", "back", "tap STORICO", "wait 1", "back", "network on", "tap STORICO", "wait 1", "tap Forza invio", "wait 1" });
+            var phone = new Phone(server);
+            var s = Run(phone, ToProject, new[] { "network off" }, Entry("13", "00", "14", "00"),
+                new[] { "answer Chiudi", "back", "tap STORICO", "wait 1", "back", "network on", "tap STORICO", "wait 1", "tap Forza invio", "wait 1", "back", "network off" },
+                ToProject.Skip(1).ToArray(), Entry("15", "00", "15", "50"), new[] { "answer Chiudi" }, Entry("16", "00", "16", "10"), new[] { "answer Chiudi" });
             Assert.Contains("Lavorazioni in coda da inviare al server: 1\nbutton: Forza invio (disabled)", s[19]);
             Assert.Contains("Lavorazioni in coda da inviare al server: 1\nbutton: Forza invio", s[23]);
             Assert.DoesNotContain("(disabled)", s[23]);
             Assert.Contains("Lavorazioni in coda da inviare al server: 0", s[25]);
-            var entry = Assert.Single(server.History(12));
-            Assert.Equal("140000", (string)entry["toTime"]);
+            Assert.Single(server.History(12));
+            // The two entries queued offline are sent at the next start.
+            var page = Phone.LastPage(phone.Run("wait 1", "tap Inserimento tempi", "tap STORICO", "wait 1"));
+            Assert.Contains("| 15:00 | 15:50 | 50", page);
+            Assert.Contains("| 16:00 | 16:10 | 10", page);
+            Assert.Contains("Totale minuti di lavorazione: 120", page);
+            Assert.Contains("Lavorazioni in coda da inviare al server: 0", page);
+            Assert.Equal(new[] { "161000", "155000", "140000" }, server.History(12).Select(e => ((string)e["toTime"]).PadLeft(6, '0')));
         }
     }
 }

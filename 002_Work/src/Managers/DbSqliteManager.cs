@@ -111,12 +111,13 @@ namespace Work.Managers
         /// Runs one statement on a fresh connection that is closed when the call returns. It does
         /// not join any transaction the caller has open on another connection.
         /// </summary>
-        private void CreateCommand(string queryString, string sender)
+        private void CreateCommand(string queryString, string sender, params SqliteParameter[] parameters)
         {
             using (var connection = new SqliteConnection(_dbConnectionString))
             {
                 using (var command = new SqliteCommand(queryString, connection))
                 {
+                    command.Parameters.AddRange(parameters);
                     command.Connection.Open();
                     command.ExecuteNonQuery();
                 }
@@ -165,9 +166,9 @@ namespace Work.Managers
                     using (var cmd = new SqliteCommand(connection.ConnectionString))
                     {
                         string queryString = "INSERT OR REPLACE INTO " + _dataQueueTable + "(id, idTechnicianProjectRequest, action, state, sendException)" +
-                            $"VALUES('{Escape(model.Id)}',{model.Data.IdTechnicianProject},{model.Action},{model.State},'{Escape(model.SendException)}')";
+                            $"VALUES('{Escape(model.Id)}',$idTechnicianProjectRequest,{model.Action},{model.State},'{Escape(model.SendException)}')";
 
-                        CreateCommand(queryString, "InsertDataQueueModel");
+                        CreateCommand(queryString, "InsertDataQueueModel", new SqliteParameter("$idTechnicianProjectRequest", model.Data.Id));
                         return true;
                     }
                 }
@@ -197,9 +198,11 @@ namespace Work.Managers
                             foreach (var item in list)
                             {
                                 string queryString = "INSERT OR REPLACE INTO " + _dataQueueTable + "(id, idTechnicianProjectRequest, action, state, sendException)" +
-                                    $"VALUES('{Escape(item.Id)}',{item.Data.IdTechnicianProject},{item.Action},{item.State},'{Escape(item.SendException)}')";
+                                    $"VALUES('{Escape(item.Id)}',$idTechnicianProjectRequest,{item.Action},{item.State},'{Escape(item.SendException)}')";
 
                                 command.CommandText = queryString;
+                                command.Parameters.Clear();
+                                command.Parameters.AddWithValue("$idTechnicianProjectRequest", item.Data.Id);
                                 command.ExecuteNonQuery();
                             }
                             transaction.Commit();
@@ -244,10 +247,10 @@ namespace Work.Managers
                                 model.Action = reader.GetInt32(2);
                                 model.State = reader.GetInt32(3);
                                 model.SendException = reader.GetString(4);
-                                // Loads the linked work entry, filtered by the technician in the
-                                // current session. An entry owned by another technician, or one
-                                // that no longer exists, leaves Data as null.
-                                model.Data = SelectTechnicianProjectRequest(reader.GetInt32(1));
+                                // Loads the linked work entry by its local Id, filtered by the
+                                // technician in the current session. An entry owned by another
+                                // technician, or one that no longer exists, leaves Data as null.
+                                model.Data = SelectTechnicianProjectRequestList(true)?.FirstOrDefault(t => t.Id == reader.GetString(1));
                                 list.Add(model);
                             }
                             return new Queue<DataQueueRequest>(list);
