@@ -240,6 +240,7 @@ namespace Work.Managers
                                 return new Queue<DataQueueRequest>();
                             }
                             var list = new List<DataQueueRequest>();
+                            var technicianProjects = SelectTechnicianProjectRequestList(true);
                             while (reader.Read())
                             {
                                 var model = new DataQueueRequest();
@@ -250,7 +251,7 @@ namespace Work.Managers
                                 // Loads the linked work entry by its local Id, filtered by the
                                 // technician in the current session. An entry owned by another
                                 // technician, or one that no longer exists, leaves Data as null.
-                                model.Data = SelectTechnicianProjectRequestList(true)?.FirstOrDefault(t => t.Id == reader.GetString(1));
+                                model.Data = technicianProjects?.FirstOrDefault(t => t.Id == reader.GetString(1));
                                 list.Add(model);
                             }
                             return new Queue<DataQueueRequest>(list);
