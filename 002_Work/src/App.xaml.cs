@@ -181,18 +181,19 @@ namespace Work
                     switch (result.Event)
                     {
                         case OutcomeEvents.success:
-                            // The cached detail list and selection are reset before the lookup so
-                            // a new scan never mixes with the previous project's scans.
+                            // Find returns null when no project matches the scanned code; then the
+                            // current details and selection are kept and no page opens.
+                            ProcessingProjectDetailModel selectedProjectDetail = result.Element.Root.Data.Find(p => p.CodeProject == data);
+                            if (selectedProjectDetail == null)
+                                break;
+
+                            // The cached detail list and selection are reset before the new project
+                            // is set, so a new scan never mixes with the previous project's scans.
                             SessionManager.Instance.ProjectDetails.Clear();
                             SessionManager.Instance.ProjectDetails.AddRange(result.Element.Root.Data);
                             SessionManager.Instance.SelectedProjectScans.Clear();
                             SessionManager.Instance.SelectedIdProcessing = 0;
 
-                            // Find returns null when no project matches the scanned code; the next
-                            // lines then dereference it, and the exception ends up in the catch
-                            // below, leaving ProjectDetails already replaced and the selection
-                            // cleared.
-                            ProcessingProjectDetailModel selectedProjectDetail = result.Element.Root.Data.Find(p => p.CodeProject == data);
                             SessionManager.Instance.SelectedProjectDetail = selectedProjectDetail;
                             SessionManager.Instance.SelectedProjectScans.AddRange(selectedProjectDetail.Processing.ToList());
 

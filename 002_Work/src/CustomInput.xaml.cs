@@ -135,7 +135,7 @@ namespace Work
          typeof(string),
          typeof(BindableObject),
         null,
-        BindingMode.OneWayToSource);
+        BindingMode.OneWay);
         public string Placeholder
         {
             get { return (string)GetValue(PlaceholderProperty); }
@@ -147,7 +147,7 @@ namespace Work
          typeof(Keyboard),
          typeof(BindableObject),
          Keyboard.Default,
-        BindingMode.OneWayToSource);
+        BindingMode.OneWay);
         public Keyboard KeyboardType
         {
             get { return (Keyboard)GetValue(KeyboardTypeProperty); }
@@ -229,9 +229,10 @@ namespace Work
             DateControl.DateSelected += DateControl_DateSelected;
             PickerControl.SelectedIndexChanged += PickerControl_SelectedIndexChanged;
 
-            // The XAML bindings resolve against this control, so bound properties like Value,
-            // Placeholder, MinDate and MaxDate are read from here, not from the page's context.
-            BindingContext = this;
+            // The XAML bindings inside resolve against this control, so bound properties like
+            // Value, Placeholder, MinDate and MaxDate are read from here, while bindings set on the
+            // control itself by a page keep the page's context.
+            Content.BindingContext = this;
 
             this.DateControl.Focused += (sender, e) =>
             {

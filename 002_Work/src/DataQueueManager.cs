@@ -254,7 +254,7 @@ namespace Work
 
 		/// <summary>
 		/// The record is first added to Mission.WorkToSend and stored locally, then queued for
-		/// sending. Mission must not be null here.
+		/// sending. A mission that was discarded is started again.
 		/// </summary>
 		public async void SendWorkDataUpdate(TechnicianProjectRequest modelRequest)
 		{
@@ -262,6 +262,8 @@ namespace Work
 				return;
 			lock (_lockMission)
 			{
+				if (Mission == null)
+					Mission = new WorkDataModel() { WorkToSend = new List<TechnicianProjectRequest>(), WorkSent = new List<TechnicianProjectRequest>() };
 				Mission.WorkToSend.Add(modelRequest);
 				// An entry that already has its server id replaces the local row with that id. A new
 				// entry (IdTechnicianProject 0) keeps its own row, keyed by its local Id, which the
@@ -424,10 +426,15 @@ namespace Work
 			try
 			{
 				AddToLog("0", "SendAll IsTimerCalling:" + IsTimerCalling.ToString() + " IsTimerRunning:" + IsTimerRunning.ToString());
-				// A snapshot copy is sent, so requests queued during the send wait for the next
-				// Send.
+				// A snapshot copy, taken under the queue lock, is sent, so requests queued during
+				// the send wait for the next Send.
 				if (IsDataToSend)
-					await SendData(new Queue<DataQueueRequest>(DataQueue), ct).ConfigureAwait(false);
+				{
+					Queue<DataQueueRequest> snapshot;
+					lock (_lockQueues)
+						snapshot = new Queue<DataQueueRequest>(DataQueue);
+					await SendData(snapshot, ct).ConfigureAwait(false);
+				}
 			}
 			catch (Exception e)
 			{
@@ -457,8 +464,11 @@ namespace Work
 							// take top of the queue
 							DataQueueRequest requestPeek = dataQueueToSend.Dequeue();
 							// The snapshot entry is matched by Id to the live queue object, so
-							// state changes land on the entry that gets persisted.
-							DataQueueRequest request = DataQueue.Where(r => r.Id == requestPeek.Id)?.FirstOrDefault();
+							// state changes land on the entry that gets persisted. The live queue
+							// is read under its lock.
+							DataQueueRequest request;
+							lock (_lockQueues)
+								request = DataQueue.Where(r => r.Id == requestPeek.Id)?.FirstOrDefault();
 							
 							if (request == null)
 							{
@@ -493,22 +503,29 @@ namespace Work
 
 													// Manage success
 													request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED;
-													// sposto la missione in stato inviato
-													this.Mission.WorkToSend.Remove((TechnicianProjectRequest)data);
-													data.Sent = true;
-													data.UpdatedDate = DateTime.Now.ToDbDate();
-													data.UpdatedTime = DateTime.Now.ToDbTimeString();
-													this.Mission.WorkSent.Add((TechnicianProjectRequest)data);
-													// Salvataggio in db locale
-													DbSqliteManager.Instance.InsertDataQueueModel(request);
-													// As in SendWorkDataUpdate, a new entry's row is replaced by its local Id.
-													var currentWork = data.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(((TechnicianProjectRequest)data).IdTechnicianProject);
-													if (currentWork != null)
+													// The mission is changed under its lock, as in SendWorkDataUpdate, and
+													// started again if it was discarded.
+													lock (_lockMission)
 													{
-														DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);
+														if (this.Mission == null)
+															this.Mission = new WorkDataModel() { WorkToSend = new List<TechnicianProjectRequest>(), WorkSent = new List<TechnicianProjectRequest>() };
+														// sposto la missione in stato inviato
+														this.Mission.WorkToSend.Remove((TechnicianProjectRequest)data);
+														data.Sent = true;
+														data.UpdatedDate = DateTime.Now.ToDbDate();
+														data.UpdatedTime = DateTime.Now.ToDbTimeString();
+														this.Mission.WorkSent.Add((TechnicianProjectRequest)data);
+														// Salvataggio in db locale
+														DbSqliteManager.Instance.InsertDataQueueModel(request);
+														// As in SendWorkDataUpdate, a new entry's row is replaced by its local Id.
+														var currentWork = data.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(((TechnicianProjectRequest)data).IdTechnicianProject);
+														if (currentWork != null)
+														{
+															DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);
+														}
+														var result = DbSqliteManager.Instance.InsertTechnicianProjectModel(data);
+														DbSqliteManager.Instance.InsertWorkData(this.Mission);
 													}
-													var result = DbSqliteManager.Instance.InsertTechnicianProjectModel(data);
-													DbSqliteManager.Instance.InsertWorkData(this.Mission);
 
 													App.TrackActivity("STATE CHANGED", $"OK - idTechnician:{((TechnicianProjectRequest)data).IdTechnician.ToString()} idProcessing:{((TechnicianProjectRequest)data).IdProcessing.ToString()} IdProject:{((TechnicianProjectRequest)data).IdProject.ToString()} idResource: {((TechnicianProjectRequest)data).IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
 													break;

@@ -182,8 +182,8 @@ namespace Work
         }
 
         /// <summary>
-        /// Only "HHmmss" or "0" are formatted; a 5-digit time from an int, e.g. 93000, returns null
-        /// here.
+        /// Only "HHmmss" or "0" are formatted; the int overload pads a 5-digit time, e.g. 93000,
+        /// to six digits first.
         /// </summary>
         public static string ToTimeString(this string time)
         {
@@ -215,23 +215,23 @@ namespace Work
 
         public static string ToTimeString(this int time)
         {
-            return ToTimeString(time.ToString());
+            return ToTimeString(time.ToString("000000", CultureInfo.InvariantCulture));
         }
 
         /// <summary>
-        /// Ignores the receiver and always formats the current local time as "yyyyMMddHHmmss".
+        /// Formats the date and time as "yyyyMMddHHmmss".
         /// </summary>
         public static string ToIntString(this DateTime date)
         {
-            return DateTime.Now.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+            return date.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
-        /// Ignores the receiver and always returns today's date, e.g. 20240315.
+        /// The date as a number, e.g. 20240315.
         /// </summary>
         public static int ToDBInt(this DateTime date)
         {
-            return int.Parse(DateTime.Today.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+            return int.Parse(date.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
         }
 
         public static string ToDbTime(this TimeSpan time)

@@ -32,18 +32,17 @@ namespace Work
         }
 
         /// <summary>
-        /// Compares against the regular navigation stack, not the modal stack, before pushing
-        /// modally.
+        /// Compares against the top of the modal stack before pushing modally.
         /// </summary>
         public static async Task PushModalSingleAsync(this INavigation nav, Page page)
         {
-            if (nav.NavigationStack.Count > 0)
+            if (nav.ModalStack.Count > 0)
             {
-                Type lastStackPageType = nav.NavigationStack[nav.NavigationStack.Count - 1].GetType();
+                Type lastStackPageType = nav.ModalStack[nav.ModalStack.Count - 1].GetType();
                 Type pageTypo = page.GetType();
                 if (lastStackPageType == typeof(NavigationPage))
                 {
-                    lastStackPageType = ((NavigationPage)nav.NavigationStack[nav.NavigationStack.Count - 1]).RootPage?.GetType();
+                    lastStackPageType = ((NavigationPage)nav.ModalStack[nav.ModalStack.Count - 1]).RootPage?.GetType();
                 }
                 if (pageTypo == typeof(NavigationPage))
                     pageTypo = ((NavigationPage)page).RootPage?.GetType();
@@ -94,13 +93,14 @@ namespace Work
                 // Pages above the match, e.g. stack count 5 with a match at index 1 gives 3.
                 int pagesToRemove = nav.NavigationStack.Count - (((int)pageIndex) + 1);
                 // Removes all but one of them, then the pop removes the last, so the matched page
-                // becomes the top. With nothing above it, the pop removes the matched page itself.
+                // becomes the top. With nothing above it, the matched page is already shown.
                 for (int i = 0; i < pagesToRemove - 1; i++) // remove all the pages after the found one
                 {
                     Page p = nav.NavigationStack[nav.NavigationStack.Count - 1];
                     nav.RemovePage(p);
                 }
-                await nav.PopAsync(false); // Pop the page at the end without animation
+                if (pagesToRemove > 0)
+                    await nav.PopAsync(false); // Pop the page at the end without animation
             }
             else
             {

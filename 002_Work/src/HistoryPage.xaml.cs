@@ -10,6 +10,7 @@ namespace Work
     {
         private HistoryPageViewBinder _viewBinder { get; set; }
         private bool _IsTimerActive { get; set; } = false;
+        private int _timerGeneration;
         public HistoryPage(WorkStatus status)
         {
             InitializeComponent();
@@ -24,12 +25,14 @@ namespace Work
             this._viewBinder.LoadData();
             base.OnAppearing();
             _IsTimerActive = true;
+            var generation = ++_timerGeneration;
             // Device.StartTimer keeps firing every ten seconds while the callback returns true.
             // The first connectivity check runs only after ten seconds, not on appearing. Once the
-            // flag is cleared, the next tick returns false and the timer stops.
+            // flag is cleared, or the page appears again with a timer of its own, the next tick
+            // returns false and the timer stops.
             Device.StartTimer(new TimeSpan(0, 0, 10), () => {
 
-                while (_IsTimerActive)
+                while (_IsTimerActive && generation == _timerGeneration)
                 {
                     _viewBinder.ConnectivityTransformation();
                     return true;

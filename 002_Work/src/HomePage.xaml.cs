@@ -13,6 +13,7 @@ namespace Work
         public ActivityIndicator ActivityIndicator { get; set; }
         private HomePageViewBinder _viewBinder;
         private Boolean refreshActive;
+        private int _timerGeneration;
 
         public HomePage()
         {
@@ -34,11 +35,13 @@ namespace Work
             _viewBinder.GetProcessingList();
 
             refreshActive = true;
+            var generation = ++_timerGeneration;
             // Every appearance starts a fresh pair of timers; the callbacks end only by returning
-            // false, so refreshActive is what stops them after the page disappears.
+            // false, so refreshActive is what stops them after the page disappears, and the pair of
+            // an earlier appearance stops at its next tick.
             Device.StartTimer(new TimeSpan(0, 3, 0), () =>
             {
-                if (refreshActive)
+                if (refreshActive && generation == _timerGeneration)
                 {
                     _viewBinder.GetProcessingList();
                     return true;
@@ -50,7 +53,7 @@ namespace Work
             // seconds while visible it hides the spinner and reapplies connectivity state.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
-                while (refreshActive)
+                while (refreshActive && generation == _timerGeneration)
                 {
                     _viewBinder.StopActivityIndicator();
                     _viewBinder.ConnectivityTransformation();

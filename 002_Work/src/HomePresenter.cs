@@ -58,10 +58,10 @@ namespace Work
 
         public void ActionGetProjectList()
         {
+            // As for the processing list, the indicator runs until the success or error callback
+            // stops it.
+            _view.StartActivityIndicator();
             _interactor.GetProjectList(SessionManager.Instance.Technician, SessionManager.Instance.SelectedProcessingData, SessionManager.Instance.SelectedProcessingResource);
-            // Stops the indicator right after starting the request without awaiting it, so it
-            // stops before the result arrives.
-            _view.StopActivityIndicator();
         }
 
         public void ActionGetProjectListSuccess(List<ProjectModel> projectList)

@@ -8,14 +8,14 @@ namespace Work
     public static class HttpExtensions
     {
         /// <summary>
-        /// Reads the content in the given encoding, converts it to ASCII and returns it as a string
+        /// Reads the content in the given encoding, converts it to UTF-8 and returns it as a string
         /// </summary>
         public static async Task<string> ReadAsStringAsync(this HttpContent content, Encoding inputEncoding)
         {
             var inputBuffer = await content.ReadAsByteArrayAsync();
-            // Characters with no ASCII form are replaced during conversion, so the result holds
-            // only ASCII text.
-            byte[] outputBuffer = Encoding.Convert(inputEncoding, Encoding.ASCII, inputBuffer);
+            // Converted to UTF-8, the encoding it is decoded with, so accented and other non-ASCII
+            // characters are kept.
+            byte[] outputBuffer = Encoding.Convert(inputEncoding, Encoding.UTF8, inputBuffer);
             return Encoding.UTF8.GetString(outputBuffer);
         }
 

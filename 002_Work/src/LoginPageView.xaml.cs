@@ -8,6 +8,7 @@ namespace Work
     {
         LoginPageViewBinder _viewBinder;
         private bool _checkConnectivity = true;
+        private int _timerGeneration;
 
         public LoginPageView()
         {
@@ -21,11 +22,14 @@ namespace Work
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            _checkConnectivity = true;
+            var generation = ++_timerGeneration;
             // Every seven seconds the error line is refreshed; returning true re-arms the timer
-            // and false stops it, so the loop body runs at most once per tick.
+            // and false stops it, so the loop body runs at most once per tick. The timer stops
+            // once the page disappears or appears again with a timer of its own.
             Device.StartTimer(new System.TimeSpan(0, 0, 7), () =>
             {
-                while (_checkConnectivity)
+                while (_checkConnectivity && generation == _timerGeneration)
                 {
                     _viewBinder.UpdateErrorMessage(null);
                     return true;
@@ -37,6 +41,7 @@ namespace Work
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            _checkConnectivity = false;
         }
     }
 }

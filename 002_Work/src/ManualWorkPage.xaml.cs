@@ -11,6 +11,7 @@ namespace Work
 		private ManualWorkViewBinder _viewBinder;
 
 		private bool _IsTimerActive;
+		private int _timerGeneration;
 		private string _startHourOnFocusText;
 		private string _startMinuteOnFocusText;
 		private string _endHourOnFocusText;
@@ -89,13 +90,14 @@ namespace Work
 			base.OnAppearing();
 
 			_IsTimerActive = true;
+			var generation = ++_timerGeneration;
 
 			// The callback keeps the timer alive by returning true; once OnDisappearing clears
-			// _IsTimerActive the next tick returns false and the timer stops, so the check may lag
-			// the page by up to ten seconds.
+			// _IsTimerActive, or the page appears again with a timer of its own, the next tick
+			// returns false and the timer stops, so the check may lag the page by up to ten seconds.
 			Device.StartTimer(new TimeSpan(0, 0, 10), () =>
 			{
-				while (_IsTimerActive)
+				while (_IsTimerActive && generation == _timerGeneration)
 				{
 					_viewBinder.ConnectivityTransformation();
 					return true;

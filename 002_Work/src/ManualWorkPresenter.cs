@@ -92,8 +92,8 @@ namespace Work
         public TechnicianProjectRequest ActionCheckForConcurrentTimes(TimeSpan newStart, TimeSpan newEnd, TechnicianProjectRequest model)
         {
             // When either side has a server id, entries are compared by that id and the edited one
-            // is excluded; when both are 0, only the entry with the same local Id is checked.
-            var listToCheck = WorkDataList.Where(i => (i.IdTechnicianProject != 0 || model.IdTechnicianProject != 0) ? (i.IdTechnicianProject != model.IdTechnicianProject) : (i.Id == model.Id));
+            // is excluded; when both are 0, the entry with the same local Id is excluded.
+            var listToCheck = WorkDataList.Where(i => (i.IdTechnicianProject != 0 || model.IdTechnicianProject != 0) ? (i.IdTechnicianProject != model.IdTechnicianProject) : (i.Id != model.Id));
             foreach (var item in listToCheck)
             {
                 var localStart = item.FromTime.ToTime();
@@ -101,9 +101,10 @@ namespace Work
 
                 // An overlap is found when either new endpoint falls inside an existing slot,
                 // bounds included: 10:00 touching a slot ending at 10:00 counts. A new slot fully
-                // enclosing an existing one, e.g. 08:00–12:00 around 09:00–10:00, is not found.
+                // enclosing an existing one, e.g. 08:00–12:00 around 09:00–10:00, is found too.
                 if ((newStart >= localStart && newStart <= localStop) ||
-                    (newEnd >= localStart && newEnd <= localStop))
+                    (newEnd >= localStart && newEnd <= localStop) ||
+                    (newStart <= localStart && newEnd >= localStop))
                 {
                     // Only the first overlapping entry is returned; null means no conflict.
                     return item;

@@ -55,8 +55,8 @@ namespace Work
             Model.ToTime = _oldEndTime;
             DbSqliteManager.Instance.InsertTechnicianProjectModel(Model);
 
-            // Refreshes the clock once a minute; returning true keeps the timer running for as
-            // long as the app lives, even after this page is popped.
+            // Refreshes the clock once a minute until the page is popped: a popped page has no
+            // parent, and then the callback returns false and the timer ends.
             Device.StartTimer(TimeSpan.FromSeconds(60), () =>
             {
                 // The timer callback may not run on the UI thread, so the bound property is set
@@ -66,7 +66,7 @@ namespace Work
                     ClockText = string.Format(CultureInfo.CurrentCulture, $"{DateTime.Now.ToLongDateString()} {DateTime.Now.ToLocalTime().ToShortTimeString()}");
                 });
 
-                return true;
+                return CurrentPage.Parent != null;
             });
 
             // Sets the clock at once, since the timer first fires only after 60 seconds.

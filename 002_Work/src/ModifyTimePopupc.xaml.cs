@@ -53,14 +53,17 @@ namespace Work
         private async void ConfirmButton_Clicked(object sender, EventArgs e)
         {
 
+            // The minutes typed in TimeEntry; left empty, the entry keeps its own.
             TechnicianProjectUpdateRequest updateModel = new TechnicianProjectUpdateRequest()
             {
+                Time = int.TryParse(TimeEntry.Text, out int time) ? time : Model.Time,
                 Time2 = Model.Time2,
                 Date = DateTime.Now.ToDbDate(),
                 IdProcessing = Model.IdProcessing,
                 IdResource = Model.IdResource,
                 IdProject = Model.IdProject,
-                IdTechnician = Model.IdTechnician
+                IdTechnician = Model.IdTechnician,
+                IdTechnicianProject = Model.IdTechnicianProject
 
             };
 

@@ -17,6 +17,7 @@ namespace Work
     {
         readonly bool _update = false;
         bool _IsTimerActive = false;
+        int _timerGeneration;
         readonly string _oldDate;
         readonly int _oldTime;
         string _clockText;
@@ -26,6 +27,7 @@ namespace Work
             InitializeComponent();
             Model = model;
             _oldTime = model.Time;
+            _oldDate = model.Date;
 
             _update = update;
             BindingContext = this;
@@ -63,8 +65,8 @@ namespace Work
             model.Time = _oldTime;
             DbSqliteManager.Instance.InsertTechnicianProjectModel(model);
 
-            // Updates the clock once a minute for as long as the app runs; the callback always
-            // returns true, so closing the page does not stop it.
+            // Updates the clock once a minute until the page is closed: a popped page has no
+            // parent, and then the callback returns false and the timer ends.
             Device.StartTimer(TimeSpan.FromSeconds(60), () =>
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -72,7 +74,7 @@ namespace Work
                     ClockText = string.Format(CultureInfo.CurrentCulture, $"{DateTime.Now.ToLongDateString()} {DateTime.Now.ToLocalTime().ToShortTimeString()}");
                 });
 
-                return true;
+                return Parent != null;
             });
 
             // Sets the clock right away, since the timer first fires a minute later.
@@ -86,11 +88,13 @@ namespace Work
         {
             base.OnAppearing();
             _IsTimerActive = true;
+            var generation = ++_timerGeneration;
             // Polls every ten seconds while the page is visible; once OnDisappearing clears the
-            // flag the callback returns false and the timer ends.
+            // flag, or the page appears again with a timer of its own, the callback returns false
+            // and the timer ends.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
-                while (_IsTimerActive)
+                while (_IsTimerActive && generation == _timerGeneration)
                 {
                     ConnectivityTransformation();
                     return true;
@@ -120,7 +124,6 @@ namespace Work
             Model.FromTime = null;
             Model.ToTime = null;
             Model.Time = _oldTime;
-            // _oldDate is never assigned, so this always writes the field's default into Date.
             Model.Date = _oldDate;
             DbSqliteManager.Instance.InsertTechnicianProjectModel(Model);
             await Navigation.PopAsync();

@@ -13,6 +13,7 @@ namespace Work
 
         private PhasesPageViewBinder _viewBinder;
         private bool _IsTimerActive;
+        private int _timerGeneration;
         private WorkTypeEnum _workType;
         private ListView ProcessingProjectList;
         private ListView ProjectList;
@@ -260,16 +261,16 @@ namespace Work
             }
 
             // Each appearance starts a new timer. If the page reappears within 10 seconds of
-            // disappearing, the old timer sees the flag set again and keeps running alongside the
-            // new one.
+            // disappearing, the old timer sees a newer generation and stops at its next tick.
             _IsTimerActive = true;
+            var generation = ++_timerGeneration;
             // Device.StartTimer keeps calling this every 10 seconds while it returns true, and
             // stops at the first false. Clearing _IsTimerActive in OnDisappearing therefore ends
             // the loop on the next tick, not at once.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
                 // The body runs at most once per tick, because both branches return.
-                while (_IsTimerActive)
+                while (_IsTimerActive && generation == _timerGeneration)
                 {
                     _viewBinder.ConnectivityTransformation();
                     return true;
@@ -332,8 +333,8 @@ namespace Work
         void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var searchBar = (SearchBar)sender;
-            // An empty search box is passed on as null, which means no filter.
-            if (searchBar.Text.Length == 0)
+            // An empty or untouched search box is passed on as null, which means no filter.
+            if (string.IsNullOrEmpty(searchBar.Text))
             {
                 _viewBinder.FilterSearch(null);
             }

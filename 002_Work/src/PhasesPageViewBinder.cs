@@ -80,8 +80,9 @@ internal class PhasesPageViewBinder: BaseViewModel, IPhasesView
     }
 
     /// <summary>
-    /// Each call flips the closed-job flag and rebuilds ProjectsList from the full session list.
-    /// This drops any search text and works on the project list only.
+    /// Each call flips the closed-job flag and rebuilds ProjectsList from the full session list,
+    /// and in scan mode ProcessingProjectsList from the full processing list. This drops any
+    /// search text.
     /// </summary>
     private void ShowHideInactiveWorkAction()
     {
@@ -92,6 +93,11 @@ internal class PhasesPageViewBinder: BaseViewModel, IPhasesView
             ? new ObservableCollection<ProjectModel>(SessionManager.Instance.CurrentProjectsList)
             : new ObservableCollection<ProjectModel>(SessionManager.Instance.CurrentProjectsList
                 .Where(p => p.Active.Equals("1", StringComparison.InvariantCultureIgnoreCase)));
+        if (IsScan)
+            ProcessingProjectsList = _isShowingInactiveWork
+                ? new ObservableCollection<ProcessingProjectDetailModel>(_dataPresenter.UnfilteredProcessingProjectsList)
+                : new ObservableCollection<ProcessingProjectDetailModel>(_dataPresenter.UnfilteredProcessingProjectsList
+                    .Where(p => p.ActiveProject.Equals("1", StringComparison.InvariantCultureIgnoreCase)));
     }
 
     public void ConnectivityTransformation()

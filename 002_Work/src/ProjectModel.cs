@@ -248,7 +248,7 @@ namespace Work
         /// Joins the three descriptions; a null one leaves an empty slot, e.g. "Site A | Paint - ".
         /// </summary>
         [JsonIgnore]
-        public string WorkInfoText => string.Format(CultureInfo.CurrentCulture, DescriptionProject + " | " + DescriptionProcessing + " - " + DescriptionResource);
+        public string WorkInfoText => string.Format(CultureInfo.CurrentCulture, "{0} | {1} - {2}", DescriptionProject, DescriptionProcessing, DescriptionResource);
 
         /// <summary>
         /// Each new entry gets its own GUID, the endpoint credentials and an update stamp of now.

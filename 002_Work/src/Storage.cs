@@ -68,8 +68,8 @@ namespace Work
 		{
 			if (WPFControl.IsWPF)
 			{
-				// On WPF, storing the id also deletes the stored PIN, so StoreLoginPin has to run
-				// after this call, not before.
+				// On WPF the previous id is deleted before the new one is written; the PIN is kept
+				// in its own table.
 				DbSqliteManager.Instance.DeleteTechnicianPin();
 				DbSqliteManager.Instance.InsertTechnicianId(new TechnicianId
 				{

@@ -90,8 +90,8 @@ namespace Work
 			}
 			// Spaces and dashes are removed first, so "555-123 4567" counts as ten digits.
 			input = input.Replace(" ", "").Replace("-", "");
-			// Without anchors, ten digits anywhere match, e.g. "a1234567890b".
-			return Regex.IsMatch(input, @"\+?[0-9]{10}", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+			// Anchored, so the whole input must be the ten digits, e.g. "a1234567890b" does not match.
+			return Regex.IsMatch(input, @"^\+?[0-9]{10}$", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
 		}
 
 		public static bool IsEmail(this string input)

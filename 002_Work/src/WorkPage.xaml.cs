@@ -14,6 +14,7 @@ namespace Work
         WorkPageViewBinder _viewBinder;
         
         public bool _IsTimerActive;
+        int _timerGeneration;
 
         public WorkPage()
         {
@@ -28,14 +29,18 @@ namespace Work
         protected override void OnAppearing()
         {
             base.OnAppearing();
-                                 
+
+            // Each appearance starts its own timer; one left from an earlier appearance stops at
+            // its next tick.
+            _IsTimerActive = true;
+            var generation = ++_timerGeneration;
             // Device.StartTimer keeps calling this every ten seconds while the callback returns
             // true; the first check runs ten seconds after the page appears, not at once.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
                 // The loop body always returns on its first pass, so this works as an if:
                 // returning false once _IsTimerActive is cleared ends the timer for good.
-                while (_IsTimerActive)
+                while (_IsTimerActive && generation == _timerGeneration)
                 {
                     _viewBinder.ConnectivityTransformation();
                     return true;

@@ -439,7 +439,7 @@ namespace Work
                     SessionManager.Instance.SelectedProcessingData.Description,
                     SessionManager.Instance.SelectedProcessingResource != null ? string.Format(CultureInfo.InvariantCulture, " | {0} | ", SessionManager.Instance.SelectedProcessingResource.DescriptionResource) : string.Empty,
                     SessionManager.Instance.SelectedProjectData.Description,
-                    string.Format(CultureInfo.InvariantCulture, "[" + SessionManager.Instance.SelectedProjectData.Code + "]"));
+                    string.Format(CultureInfo.InvariantCulture, "[{0}]", SessionManager.Instance.SelectedProjectData.Code));
             }
         }
 

@@ -91,8 +91,12 @@ internal class WorkPresenter : IWorkInputActionPresenter, IWorkOutputActionPrese
         IsTimerRunning = false;
     }
 
-    public void ActionSendDataError(WorkException e)
+    /// <summary>
+    /// The work time was not saved: the user is told why and the view is left as it is.
+    /// </summary>
+    public async void ActionSendDataError(WorkException e)
     {
+        await _view.CurrentPage.DisplayAlert("Errore", e.Message, "Chiudi");
     }
 
     #endregion

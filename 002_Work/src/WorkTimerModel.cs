@@ -76,7 +76,7 @@ namespace Work
                     // means not edited.
                     if (EditedWorkTime > 0)
                         return TimeSpan.FromMinutes(EditedWorkTime);
-                    return (TimeSpan)(EndTime.Value.TimeOfDay.Subtract(StartTime.Value.DateTime.TimeOfDay));
+                    return EndTime.Value.Subtract(StartTime.Value);
                 }
                 else if (WorkStarted)
                 {

@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Collections.Generic;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
 
 namespace Work.Tests
 {
@@ -84,20 +86,33 @@ namespace Work.Tests
             _server = server;
         }
 
+        /// <summary>Not a command of the program: the server stops once the commands before it are done.</summary>
+        public const string ServerDown = "(server down)";
+
         /// <summary>Runs the program once with these commands and returns all it printed.</summary>
         public string Run(params string[] commands)
         {
             var env = new Dictionary<string, string> { ["XDG_CONFIG_HOME"] = DataFolder, ["WORK_BASE_API"] = _server.Url + "/api/work" };
             using var process = ServerProcess.Start(new[] { Path.Combine(ServerProcess.Root, "001_WorkDroid/bin/Debug/net10.0/Work.Droid.dll") }, env);
-            var output = process.StandardOutput.ReadToEndAsync();
-            foreach (var command in commands) process.StandardInput.WriteLine(command);
+            var output = new StringBuilder();
+            string Printed() { lock (output) return output.ToString(); }
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+            process.BeginOutputReadLine();
+            var sent = 0;
+            foreach (var command in commands)
+            {
+                if (command != ServerDown) { process.StandardInput.WriteLine(command); sent++; continue; }
+                for (var waited = 0; Pages(Printed()).Length < sent && waited < 180000; waited += 100) Thread.Sleep(100);
+                _server.Dispose();
+            }
             process.StandardInput.WriteLine("quit");
             if (!process.WaitForExit(180000))
             {
                 process.Kill(true);
-                throw new TimeoutException(output.IsCompleted ? output.Result : "no output");
+                throw new TimeoutException(Printed());
             }
-            return output.Result;
+            process.WaitForExit();
+            return Printed();
         }
 
         /// <summary>Runs a logged-in session: the PIN is entered first.</summary>

@@ -42,11 +42,20 @@ namespace Work.Tests
         public void OverlappingEntryIsNamedAndCanBeDropped()
         {
             using var server = new ServerProcess();
-            var s = Run(new Phone(server), ToProject, Entry("8", "30", "10", "0"), new[] { "answer Chiudi" }, Entry("9", "00", "9", "30"), new[] { "answer Annulla" });
+            var phone = new Phone(server);
+            var s = Run(phone, ToProject, Entry("8", "30", "10", "0"), new[] { "answer Chiudi" }, Entry("9", "00", "9", "30"), new[] { "answer Annulla", "back" },
+                Entry("8", "00", "11", "00"), new[] { "answer Annulla", "back" }, Entry("13", "00", "14", "00"), new[] { "answer Chiudi" });
             Assert.Contains("è a cavallo con la lavorazione Cucina Verdi con orario\n[08:30-10:00]", s[24]);
             Assert.StartsWith("== ManualWorkPage ==", s[25]);
             Assert.DoesNotContain("alert:", s[25]);
-            Assert.Single(server.History(12));
+            // A new slot around an existing one overlaps it too.
+            Assert.Contains("è a cavallo con la lavorazione Cucina Verdi con orario\n[08:30-10:00]", s[35]);
+            Assert.Equal(2, server.History(12).Count);
+            // With the server gone, the entry just sent is still checked.
+            server.Dispose();
+            var page = Phone.LastPage(phone.Run(new[] { "tap Inserimento tempi", "wait 1", "network off", "tap refresh.png", "wait 1",
+                "tap ListView#1#0", "tap ListView#2#0", "wait 1", "tap ListView#1#0" }.Concat(Entry("13", "30", "13", "45")).ToArray()));
+            Assert.Contains("è a cavallo con la lavorazione Cucina Verdi con orario\n[13:00-14:00]", page);
         }
 
         [Fact]

@@ -55,6 +55,26 @@ namespace Work.Tests
         }
 
         [Fact]
+        public async Task ConversionsKeepTheGivenValue()
+        {
+            var date = new DateTime(2024, 3, 15, 8, 30, 5);
+            Assert.Equal("20240315083005", date.ToIntString());
+            Assert.Equal(20240315, date.ToDBInt());
+            Assert.Equal("08:30:00", 83000.ToTimeString());
+            Assert.Equal("Perché 5 €", await new System.Net.Http.StringContent("Perché 5 €").ReadUTF8AsStringAsync());
+        }
+
+        [Fact]
+        public void CompletedTimerCountsAcrossMidnight()
+        {
+            SessionManager.Instance.SelectedProjectData = new ProjectModel { IdProject = 40 };
+            SessionManager.Instance.SelectedProcessingData = new ProcessingModel { IdProcessing = 1 };
+            var timer = new WorkTimerModel { WorkStarted = true, WorkCompleted = true,
+                StartTime = new DateTimeOffset(2024, 3, 15, 23, 30, 0, TimeSpan.Zero), EndTime = new DateTimeOffset(2024, 3, 16, 0, 45, 0, TimeSpan.Zero) };
+            Assert.Equal(TimeSpan.FromMinutes(75), timer.WorkTime);
+        }
+
+        [Fact]
         public void QueueStatesDoneOnlyWhenSentOrFailed()
         {
             var request = new DataQueueRequest { State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.WORKING };

@@ -12,7 +12,7 @@ namespace Work.Tests
         {
             var output = phone.RunLoggedIn("1234", commands);
             var pages = Phone.Pages(output);
-            Assert.True(pages.Length >= commands.Length + 3, output);
+            Assert.True(pages.Length >= commands.Count(c => c != Phone.ServerDown) + 3, output);
             return pages.Skip(3).ToArray();
         }
 
@@ -30,23 +30,27 @@ namespace Work.Tests
         public void ProductionCheckListsActiveProjectsThenPhasesThenRows()
         {
             using var server = new ServerProcess();
-            var s = Steps(new Phone(server), "tap Controllo produzione", "wait 1", "type SearchBar#1 ferr", "type SearchBar#1 ", "tap ListView#1#0", "tap ProcessingProjectList#0");
+            var s = Steps(new Phone(server), "tap Controllo produzione", "wait 1", "tap Mostra Chiusi", "tap Nascondi chiusi",
+                "type SearchBar#1 ferr", "type SearchBar#1 ", "tap ListView#1#0", "tap ProcessingProjectList#0");
             Assert.StartsWith("== PhasesPage ==", s[1]);
             Assert.Contains("C24-040 | Cucina Verdi", s[1]);
             Assert.Contains("C24-050 | Ufficio Ferrari", s[1]);
             Assert.DoesNotContain("C24-041", s[1]);
-            Assert.Contains("C24-050", s[2]);
-            Assert.DoesNotContain("C24-040", s[2]);
-            Assert.Contains("C24-040", s[3]);
-            Assert.StartsWith("== ProjectSelectorPage ==", s[4]);
-            Assert.Contains("C24-040 | Cucina Verdi", s[4]);
-            Assert.Contains("row ProcessingProjectList#0: Taglio", s[4]);
-            Assert.Contains("row ProcessingProjectList#2: Montaggio", s[4]);
-            Assert.StartsWith("== ScanPage ==", s[5]);
-            Assert.Contains("C24-040 | Taglio", s[5]);
-            Assert.Contains("row ScanListView#1: FIA-600", s[5]);
-            Assert.Contains("row ScanListView#2: RIP-560 | Ripiano 560 | 6 | Bianco", s[5]);
-            Assert.DoesNotContain("ANT-400", s[5]);
+            // The closed projects are shown and hidden again.
+            Assert.Contains("C24-041", s[2]);
+            Assert.DoesNotContain("C24-041", s[3]);
+            Assert.Contains("C24-050", s[4]);
+            Assert.DoesNotContain("C24-040", s[4]);
+            Assert.Contains("C24-040", s[5]);
+            Assert.StartsWith("== ProjectSelectorPage ==", s[6]);
+            Assert.Contains("C24-040 | Cucina Verdi", s[6]);
+            Assert.Contains("row ProcessingProjectList#0: Taglio", s[6]);
+            Assert.Contains("row ProcessingProjectList#2: Montaggio", s[6]);
+            Assert.StartsWith("== ScanPage ==", s[7]);
+            Assert.Contains("C24-040 | Taglio", s[7]);
+            Assert.Contains("row ScanListView#1: FIA-600", s[7]);
+            Assert.Contains("row ScanListView#2: RIP-560 | Ripiano 560 | 6 | Bianco", s[7]);
+            Assert.DoesNotContain("ANT-400", s[7]);
         }
 
         [Fact]
@@ -60,6 +64,9 @@ namespace Work.Tests
             s = OnScanPage(new Phone(server), "tap photo_camera", "camera RIP-560|6");
             Assert.Contains("row ScanListView#2: RIP-560 | Ripiano 560 | 6 | 6 |", s[1]);
             Assert.Equal(6, QtVerified(server, 503));
+            // With the server gone the quantity is not saved, and the user is told.
+            s = OnScanPage(new Phone(server), Phone.ServerDown, "scan RIP-560|4");
+            Assert.Contains("alert: Errore / Aggiornamento non avvenuto. Controllare la connessione alla rete e riprovare", s[0]);
         }
 
         [Fact]
@@ -106,13 +113,16 @@ namespace Work.Tests
         public void ProjectCodeByCameraOrScannerOpensItsPhases()
         {
             using var server = new ServerProcess();
-            var s = Steps(new Phone(server), "tap photo_camera", "camera C24-050", "back", "scan C24-040", "tap ProcessingProjectList#0", "back", "back", "scan NOPE");
+            var s = Steps(new Phone(server), "tap photo_camera", "camera C24-050", "back", "scan C24-040", "scan NOPE", "tap ProcessingProjectList#0", "back", "back", "scan NOPE");
             Assert.StartsWith("== ProjectSelectorPage ==", s[1]);
             Assert.Contains("C24-050 | Ufficio Ferrari", s[1]);
             Assert.StartsWith("== ProjectSelectorPage ==", s[3]);
             Assert.Contains("C24-040 | Cucina Verdi", s[3]);
-            Assert.Contains("C24-040 | Taglio", s[4]);
-            Assert.StartsWith("== JobSelectorPage ==", s[7]);
+            // An unknown code keeps the selected project.
+            Assert.StartsWith("== ProjectSelectorPage ==", s[4]);
+            Assert.Contains("C24-040 | Taglio", s[5]);
+            Assert.Contains("row ScanListView#1: FIA-600", s[5]);
+            Assert.StartsWith("== JobSelectorPage ==", s[8]);
         }
     }
 }

@@ -56,6 +56,19 @@ namespace Work.Tests
         }
 
         [Fact]
+        public void TimerEntryMadeOfflineIsSentWithItsPauseAtNextStart()
+        {
+            using var server = new ServerProcess();
+            var phone = new Phone(server);
+            phone.RunLoggedIn("1234", Then("tap ListView#1#0", "tap TIMER", "tap Inizia", "tap Pausa", "tap Riprendi",
+                "network off", "tap Termina", "answer Conferma", "wait 1"));
+            Assert.Empty(server.History(12));
+            phone.Run("wait 2");
+            var entry = Assert.Single(server.History(12));
+            Assert.NotEmpty(entry["break"].AsArray());
+        }
+
+        [Fact]
         public void TimerGoesOnAfterLeavingAndWithoutResource()
         {
             using var server = new ServerProcess();

@@ -12,6 +12,7 @@ namespace Work.Logic
     {
         private ProjectSelectorViewBinder _viewBinder;
         private bool _IsTimerActive;
+        private int _timerGeneration;
 
 
         public ProjectSelectorPage()
@@ -32,12 +33,14 @@ namespace Work.Logic
 
             //Start timer
             _IsTimerActive = true;
+            var generation = ++_timerGeneration;
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
                 // The loop body always returns, so it acts as an if: while the page is shown the
-                // timer repeats every ten seconds, and after OnDisappearing clears the flag the
-                // next tick returns false and stops it.
-                while (_IsTimerActive == true)
+                // timer repeats every ten seconds, and after OnDisappearing clears the flag, or the
+                // page appears again with a timer of its own, the next tick returns false and
+                // stops it.
+                while (_IsTimerActive == true && generation == _timerGeneration)
                 {
                     _viewBinder.ConnectivityTransformation();
                     return true;

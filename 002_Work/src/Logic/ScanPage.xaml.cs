@@ -18,6 +18,7 @@ namespace Work.Logic
     {
         ScanViewBinder _viewBinder;
         bool refreshActive;
+        int _timerGeneration;
         public ActivityIndicator ActivityIndicator { get; set; }
 
         public ScanPage()
@@ -44,12 +45,14 @@ namespace Work.Logic
 
 
             refreshActive = true;
+            var generation = ++_timerGeneration;
             // The timer keeps running while the callback returns true. Once OnDisappearing clears
-            // refreshActive, the next tick returns false and the timer stops. The loop body always
-            // returns on its first pass, so it acts as a single check.
+            // refreshActive, or the page appears again with a timer of its own, the next tick
+            // returns false and the timer stops. The loop body always returns on its first pass,
+            // so it acts as a single check.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
-                while (refreshActive)
+                while (refreshActive && generation == _timerGeneration)
                 {
                     _viewBinder.StopActivityIndicator();
                     _viewBinder.ConnectivityTransformation();

@@ -189,10 +189,13 @@ namespace Work.Logic
             
         }
 
-        public void UpdateProcessingProjectDetailConfirmed(Exception e)
+        /// <summary>
+        /// The verified quantity did not reach the server, so the user is told to try again.
+        /// </summary>
+        public async void UpdateProcessingProjectDetailConfirmed(Exception e)
         {            
             Console.WriteLine(e);
-            
+            await _view.CurrentPage.DisplayAlert("Errore", "Aggiornamento non avvenuto. Controllare la connessione alla rete e riprovare", "Chiudi");
         }
     }
 }

@@ -122,9 +122,8 @@ namespace Work.Logic
         {
             get
             {
-                // Reads the private field, which is never assigned in this class; the Model
-                // property stores through the presenter instead.
-                return _model.CodeProject;
+                // The Model property reads the presenter, where the selected detail is stored.
+                return Model.CodeProject;
             }
         }
 
@@ -375,7 +374,7 @@ namespace Work.Logic
         {
             int selectedIdProcessing = SessionManager.Instance.SelectedIdProcessing;
             // With every filter cleared the list goes back to the session scans for the selected
-            // phase, or stays as the current list when no phase is selected.
+            // phase, or to all of them when no phase is selected.
             if (!WhiteFilterChecked && !OrangeFilterChecked && !GreenFilterChecked
                                  && string.IsNullOrEmpty(WidthFilterSelected) && string.IsNullOrEmpty(MaterialFilterSelected)
                                  && string.IsNullOrEmpty(Extra1FilterSelected) && string.IsNullOrEmpty(Extra2FilterSelected))
@@ -383,7 +382,7 @@ namespace Work.Logic
                 if (selectedIdProcessing > 0)
                     ScanDataList = new ObservableCollection<ScanModel>(SessionManager.Instance.SelectedProjectScans.Where(s => s.IdProcessing == selectedIdProcessing));
                 else
-                    ScanDataList = new ObservableCollection<ScanModel>(_dataPresenter.ScanDataList);
+                    ScanDataList = new ObservableCollection<ScanModel>(SessionManager.Instance.SelectedProjectScans);
             }
             else
             {

@@ -916,9 +916,10 @@ namespace Work.Managers
                         var idTechnican = model.Idtechnician ?? null;
                         string queryString =
                             "INSERT OR REPLACE INTO " + _projectTable + "(idProject, idTechnician, code, description, descriptionCustomer, active, note)" +
-                                    $"VALUES({model.IdProject},{idTechnican},'{Escape(model.Code)}','{description}','{descriptionCustomer}','{Escape(model.Active)}','{Escape(model.Note)}')";
+                                    $"VALUES({model.IdProject},$idTechnician,'{Escape(model.Code)}','{description}','{descriptionCustomer}','{Escape(model.Active)}','{Escape(model.Note)}')";
 
-                        CreateCommand(queryString, "InsertProjectModel");
+                        // Without a technician the parameter stores NULL.
+                        CreateCommand(queryString, "InsertProjectModel", new SqliteParameter("$idTechnician", (object)idTechnican ?? DBNull.Value));
                         return true;
                     }
                 }
@@ -1099,7 +1100,7 @@ namespace Work.Managers
                             var technicianProjectRequest = new TechnicianProjectRequest();
                             while (reader.Read())
                             {
-                                var sent = reader.GetByte(24) != 0;
+                                var sent = reader.GetString(24) == "True";
                                 technicianProjectRequest = new TechnicianProjectRequest()
                                 {
                                     Id = reader.GetString(0),
@@ -1189,7 +1190,7 @@ namespace Work.Managers
                             var technicianProjects = new List<TechnicianProjectRequest>();
                             while (reader.Read())
                             {
-                                var isSent = reader.GetByte(24) != 0;
+                                var isSent = reader.GetString(24) == "True";
 
                                 var technicianProject = new TechnicianProjectRequest()
                                 {
@@ -1222,10 +1223,14 @@ namespace Work.Managers
 
                                 //SelectTechnicianBreakModel
                                 var breaks = SelectTechnicianBreakModelList(technicianProject.Id);
-                                // Breaks are appended to the Break list the model already holds,
-                                // so it must be non-null after construction.
+                                // Breaks are appended to the Break list, which is created when it
+                                // is missing, as for a single entry.
                                 if (breaks != null && breaks.Count() > 0)
                                 {
+                                    if (technicianProject.Break == null)
+                                    {
+                                        technicianProject.Break = new List<TechnicianBreakModel>();
+                                    }
                                     foreach (var item in breaks)
                                     {
                                         technicianProject.Break.Add(item);
@@ -1299,9 +1304,9 @@ namespace Work.Managers
                             model.Break = new List<TechnicianBreakModel>();
                         }
 
-                        // Breaks are stored against the entry's numeric IdTechnicianProject, and
-                        // they are written after the entry row itself.
-                        InsertTechnicianBreakModelList(model.Break.ToList(), model.IdTechnicianProject);
+                        // Breaks are stored against the entry's local Id, the key they are read
+                        // back by, and they are written after the entry row itself.
+                        InsertTechnicianBreakModelList(model.Break.ToList(), model.Id);
                         return true;
                     }
                 }
@@ -1362,8 +1367,8 @@ namespace Work.Managers
                             command.Transaction = transaction;
                             
                             // Every entry is written inside one transaction. Breaks go through
-                            // InsertTechnicianBreakModelList, which writes on separate connections
-                            // outside that transaction.
+                            // InsertTechnicianBreakModelList, which writes on separate connections,
+                            // so they are written once that transaction is committed.
                             foreach (var item in list)
                             {
                                 var descriptionProcessing = item.DescriptionProcessing?.Replace("'", "''");
@@ -1405,10 +1410,12 @@ namespace Work.Managers
                                     item.Break = new List<TechnicianBreakModel>();
                                 }
 
-                                InsertTechnicianBreakModelList(item.Break.ToList(), item.IdTechnicianProject);
-
                             }
                             transaction.Commit();
+                            foreach (var item in list)
+                            {
+                                InsertTechnicianBreakModelList(item.Break.ToList(), item.Id);
+                            }
                             return true;
                         }
                     }
@@ -1441,10 +1448,10 @@ namespace Work.Managers
         }
 
         /// <summary>
-        /// A null list counts as success. Every break row gets the given idTechnicianProject,
-        /// whatever the break item itself holds.
+        /// A null list counts as success. Every break row gets the given idTechnicianProject, the
+        /// local Id of its entry, whatever the break item itself holds.
         /// </summary>
-        public bool InsertTechnicianBreakModelList(List<TechnicianBreakModel> list, int idTechnicianProject)
+        public bool InsertTechnicianBreakModelList(List<TechnicianBreakModel> list, string idTechnicianProject)
         {
             if (list == null)
                 return true;
@@ -1462,9 +1469,9 @@ namespace Work.Managers
                         {
                             string queryString = "INSERT OR REPLACE INTO " + _technicianBreakTable +
                                                  "(id, idProjectRequest, time, start, end, idTechnicianProject) " +
-                                                 $"VALUES('{Escape(item.Id)}','{Escape(item.IdProjectRequest)}',{item.Time},'{Escape(item.Start)}','{Escape(item.End)}',{idTechnicianProject})";
+                                                 $"VALUES('{Escape(item.Id)}','{Escape(item.IdProjectRequest)}',{item.Time},'{Escape(item.Start)}','{Escape(item.End)}',$idTechnicianProject)";
 
-                            CreateCommand(queryString, "InsertTechnicianBreakModelList");
+                            CreateCommand(queryString, "InsertTechnicianBreakModelList", new SqliteParameter("$idTechnicianProject", idTechnicianProject));
                         }
 
                         return true;
@@ -1725,8 +1732,8 @@ namespace Work.Managers
                             queryString = "INSERT OR REPLACE INTO " + _workTimerTable + "(id, createdAt, updatedAt, " +
                                         "idTechnician, idProcessing, idResource, idProcessingResource, idProject, startTime, endTime, pauseDateTime, " +
                                         "workStarted, workPaused, workCompleted)" +
-                                        $"VALUES('{Escape(model.Id)}','{model.CreatedAt}','{model.UpdatedAt}'," +
-                                        $"       {model.Technician.IdTechnician},{model.ProcessingId},{model.ResourceId}, {model.ProcessingResourceId},{model.ProjectId},'{model.StartTime}','{model.EndTime}','{model.PauseDateTime}'," +
+                                        $"VALUES('{Escape(model.Id)}','{model.CreatedAt:o}','{model.UpdatedAt:o}'," +
+                                        $"       {model.Technician.IdTechnician},{model.ProcessingId},{model.ResourceId}, {model.ProcessingResourceId},{model.ProjectId},'{model.StartTime:o}','{model.EndTime:o}','{model.PauseDateTime:o}'," +
                                         $"       {model.WorkStarted},{model.WorkPaused},{model.WorkCompleted})";
                         }
                         else
@@ -1734,8 +1741,8 @@ namespace Work.Managers
                             queryString = "INSERT OR REPLACE INTO " + _workTimerTable + "(id, createdAt, updatedAt, " +
                                               "idTechnician, idProcessing, idResource, idProject, startTime, endTime, pauseDateTime, " +
                                               "workStarted, workPaused, workCompleted)" +
-                                              $"VALUES('{Escape(model.Id)}','{model.CreatedAt}','{model.UpdatedAt}'," +
-                                              $"       {model.Technician.IdTechnician},{model.ProcessingId},{model.ResourceId},{model.ProjectId},'{model.StartTime}','{model.EndTime}','{model.PauseDateTime}'," +
+                                              $"VALUES('{Escape(model.Id)}','{model.CreatedAt:o}','{model.UpdatedAt:o}'," +
+                                              $"       {model.Technician.IdTechnician},{model.ProcessingId},{model.ResourceId},{model.ProjectId},'{model.StartTime:o}','{model.EndTime:o}','{model.PauseDateTime:o}'," +
                                               $"       {model.WorkStarted},{model.WorkPaused},{model.WorkCompleted})";
                         }
                         CreateCommand(queryString, "InsertWorkTimerData");
@@ -1768,8 +1775,8 @@ namespace Work.Managers
 
         /// <summary>
         /// When resourceId is null the resource is not part of the filter, so a timer with any
-        /// resource matches. Returns null when nothing matches. Times were written in the current
-        /// culture and are read back the same way.
+        /// resource matches. Returns null when nothing matches. Times are written in the round-trip
+        /// format, which reads back the same in any culture.
         /// </summary>
         public WorkTimerModel SelectWorkTimerData(int projectId, int? resourceId, int processingId, int technicianId)
         {

@@ -13,8 +13,8 @@ namespace Work.Pages
     public partial class RequestOrderPopupPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         /// <summary>
-        /// Completes with the JobOrder of the picked row; cancelling only pops the popup, so a
-        /// caller awaiting this task keeps waiting.
+        /// Completes with the JobOrder of the picked row; cancelling pops the popup and cancels
+        /// the task, so a caller awaiting it goes on.
         /// </summary>
         public Task<int> PopupClosedTask { get { return taskCompletionSource.Task; } }
         /// <summary>
@@ -59,10 +59,11 @@ namespace Work.Pages
         }
 
         /// <summary>
-        /// Leaves the task pending; callers must not rely on it completing on cancel.
+        /// Cancels the task, so the awaiting caller ends without a choice.
         /// </summary>
         private void BtnCancel_Clicked(object sender, EventArgs e)
         {
+            taskCompletionSource.TrySetCanceled();
             PopupNavigation.Instance.PopAllAsync(true);
         }
 

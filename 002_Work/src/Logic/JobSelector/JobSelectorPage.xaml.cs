@@ -22,6 +22,7 @@ namespace Work.Logic.JobSelector
         /// stops the timer.
         /// </summary>
         private bool refreshActive = false;
+        private int _timerGeneration;
 
         /// <summary>
         /// Property da lanciare per il trigger dell'animazione
@@ -56,12 +57,14 @@ namespace Work.Logic.JobSelector
             this.ActivityIndicator = new ActivityIndicator { IsRunning = true };
 
             this.refreshActive = true;
+            var generation = ++this._timerGeneration;
 
-            // Each appearance starts a new ten-second timer. The loop body always returns on its
-            // first pass, so it acts as an if: true keeps the timer running, false ends it.
+            // Each appearance starts a new ten-second timer, and the one of an earlier appearance
+            // ends at its next tick. The loop body always returns on its first pass, so it acts as
+            // an if: true keeps the timer running, false ends it.
             Device.StartTimer(new TimeSpan(0, 0, 10), () =>
             {
-                while (refreshActive)
+                while (refreshActive && generation == this._timerGeneration)
                 {
                     this._viewBinder.StopActivityIndicator();
 
@@ -137,6 +140,12 @@ namespace Work.Logic.JobSelector
                     switch (outcome.Event)
                     {
                         case OutcomeEvents.success:
+                            // Matches the scanned text exactly against CodeProject. When no
+                            // project matches, the session is left as it is and no page opens.
+                            var procDetail = outcome.Element.Root.Data.Find((p) => p.CodeProject == data);
+                            if (procDetail == null)
+                                break;
+
                             // The session lists are cleared and refilled from the server reply so
                             // stale projects and scans from an earlier selection do not remain.
                             SessionManager.Instance.ProjectDetails.Clear();
@@ -145,10 +154,6 @@ namespace Work.Logic.JobSelector
                             SessionManager.Instance.SelectedProjectScans.Clear();
                             SessionManager.Instance.SelectedIdProcessing = 0;
 
-                            // Matches the scanned text exactly against CodeProject. When no
-                            // project matches, Find returns null and reading Processing throws;
-                            // the catch below then logs it and no page opens.
-                            var procDetail = outcome.Element.Root.Data.Find((p) => p.CodeProject == data);
                             SessionManager.Instance.SelectedProjectDetail = procDetail;
                             SessionManager.Instance.SelectedProjectScans.AddRange(procDetail.Processing.ToList());
 

@@ -89,9 +89,9 @@ namespace Work.Logic.JobSelector
         /// </summary>
         public async void UpdateAction()
         {
-            // ConfigureAwait(false) means the continuation can run off the UI thread before the
-            // fixed update link is opened.
-            bool answer = await CurrentPage.DisplayAlert("Avviso", "Vuoi controllare se ci sono aggiornamenti per l'applicazione?", "Conferma", "Annulla").ConfigureAwait(false);
+            // ConfigureAwait(true) brings the continuation back to the UI thread before the fixed
+            // update link is opened.
+            bool answer = await CurrentPage.DisplayAlert("Avviso", "Vuoi controllare se ci sono aggiornamenti per l'applicazione?", "Conferma", "Annulla").ConfigureAwait(true);
             if(answer)
             {
                 Device.OpenUri(new System.Uri("https://updates.example/app-release.apk"));
