@@ -141,9 +141,7 @@ namespace Work
 
 			if (serializedData != null)
 			{
-				var selectedOrder =
-					Newtonsoft.Json.JsonConvert.DeserializeObject<string>(serializedData);
-				return selectedOrder;
+				return Newtonsoft.Json.JsonConvert.DeserializeObject<string>(serializedData);
 			}
 			return null;
 		}

@@ -40,12 +40,7 @@ namespace Work
 		{
 			try
 			{
-				string value = await SecureStorage.GetAsync(key);
-
-				if (value == null)
-					return null;
-
-				return value;
+				return await SecureStorage.GetAsync(key);
 			}
 			catch (Exception ex)
 			{
@@ -148,12 +143,12 @@ namespace Work
 			}
 			catch (JsonException ex)
 			{
-				App.TrackError(ex, $"{nameof(StoreTechnicianData)}");
+				App.TrackError(ex, nameof(StoreTechnicianData));
 				return false;
 			}
 			catch (Exception ex)
 			{
-				App.TrackError(ex, $"{nameof(StoreTechnicianData)}");
+				App.TrackError(ex, nameof(StoreTechnicianData));
 				return false;
 			}
 		}
@@ -172,12 +167,12 @@ namespace Work
 			}
 			catch (JsonException ex)
 			{
-				App.TrackError(ex, $"{nameof(StoreTechnicianData)}");
+				App.TrackError(ex, nameof(StoreTechnicianData));
 				return new TechnicianModel();
 			}
 			catch (Exception ex)
 			{
-				App.TrackError(ex, $"{nameof(StoreTechnicianData)}");
+				App.TrackError(ex, nameof(StoreTechnicianData));
 				return new TechnicianModel();
 			}
 		}

@@ -83,7 +83,7 @@ namespace Work.Managers
                     //DataQueue
                     CreateTableDataQueue();
 
-                    //Table for technican
+                    //Table for technician
                     CreateTableTechnicianModel(cmd);
                     CreateTableTechnicianLoginPin(cmd);
                     CreateTableTechnicianId(cmd);
@@ -370,18 +370,18 @@ namespace Work.Managers
                             {
                                 return null;
                             }
-                            var technican = new TechnicianModel();
+                            var technician = new TechnicianModel();
                             while (reader.Read())
                             {
-                                technican.IdTechnician = reader.GetInt32(0);
-                                technican.Message = reader.GetString(1);
-                                technican.Response = reader.GetString(2);
-                                technican.Lastname = reader.GetString(3);
-                                technican.Address = reader.GetString(4);
-                                technican.City = reader.GetString(5);
-                                technican.Birthday = reader.GetString(6);
+                                technician.IdTechnician = reader.GetInt32(0);
+                                technician.Message = reader.GetString(1);
+                                technician.Response = reader.GetString(2);
+                                technician.Lastname = reader.GetString(3);
+                                technician.Address = reader.GetString(4);
+                                technician.City = reader.GetString(5);
+                                technician.Birthday = reader.GetString(6);
                             }
-                            return technican;
+                            return technician;
                         }
                     }
                 }
@@ -913,13 +913,12 @@ namespace Work.Managers
 
                         var description = model.Description?.Replace("'", "''");
                         var descriptionCustomer = model.DescriptionCustomer?.Replace("'", "''");
-                        var idTechnican = model.Idtechnician ?? null;
                         string queryString =
                             "INSERT OR REPLACE INTO " + _projectTable + "(idProject, idTechnician, code, description, descriptionCustomer, active, note)" +
                                     $"VALUES({model.IdProject},$idTechnician,'{Escape(model.Code)}','{description}','{descriptionCustomer}','{Escape(model.Active)}','{Escape(model.Note)}')";
 
                         // Without a technician the parameter stores NULL.
-                        CreateCommand(queryString, "InsertProjectModel", new SqliteParameter("$idTechnician", (object)idTechnican ?? DBNull.Value));
+                        CreateCommand(queryString, "InsertProjectModel", new SqliteParameter("$idTechnician", (object)model.Idtechnician ?? DBNull.Value));
                         return true;
                     }
                 }
