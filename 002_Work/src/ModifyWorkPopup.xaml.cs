@@ -36,9 +36,9 @@ namespace Work
             {
                 // Assumes ToTime yields a value for any non-empty string; Value throws if it does
                 // not.
-                var FromTime = model.FromTime.ToTime().Value;
-                StartHour.Text = FromTime.Hours.ToString(CultureInfo.CurrentCulture);
-                StartMinute.Text = FromTime.Minutes < 10 ? string.Format(CultureInfo.CurrentCulture, $"0{FromTime.Minutes}") : FromTime.Minutes.ToString(CultureInfo.CurrentCulture);
+                var fromTime = model.FromTime.ToTime().Value;
+                StartHour.Text = fromTime.Hours.ToString(CultureInfo.CurrentCulture);
+                StartMinute.Text = fromTime.Minutes < 10 ? string.Format(CultureInfo.CurrentCulture, $"0{fromTime.Minutes}") : fromTime.Minutes.ToString(CultureInfo.CurrentCulture);
             }
             else
             {
@@ -50,9 +50,9 @@ namespace Work
 
             if (!string.IsNullOrEmpty(model.ToTime))
             {
-                var ToTime = model.ToTime.ToTime().Value;
-                EndHour.Text = ToTime.Hours.ToString(CultureInfo.CurrentCulture);
-                EndMinute.Text = ToTime.Minutes < 10 ? string.Format(CultureInfo.CurrentCulture, $"0{ToTime.Minutes}") : ToTime.Minutes.ToString(CultureInfo.CurrentCulture);
+                var toTime = model.ToTime.ToTime().Value;
+                EndHour.Text = toTime.Hours.ToString(CultureInfo.CurrentCulture);
+                EndMinute.Text = toTime.Minutes < 10 ? string.Format(CultureInfo.CurrentCulture, $"0{toTime.Minutes}") : toTime.Minutes.ToString(CultureInfo.CurrentCulture);
             }
             else
             {

@@ -19,7 +19,7 @@ namespace Work
         private IWorkDataPresenter _dataPresenter;
         private string _buttonPlayStopText;
         private string _buttonPauseResumeText;
-        private string _timeText;
+        private string _timerText;
         private string _clockText;
         private string _backText;
 
@@ -307,12 +307,12 @@ namespace Work
         {
             get
             {
-                return this._timeText;
+                return this._timerText;
             }
 
             set
             {
-                this._timeText = value;
+                this._timerText = value;
                 this.OnPropertyChanged("TimerText");
             }
         }
