@@ -230,10 +230,6 @@ namespace Work
 
 		public bool DataChanged { get; set; } = false;
 
-		/// <summary>
-		/// Throws InvalidCastException if any queued request carries Data that is not a
-		/// TechnicianProjectRequest.
-		/// </summary>
 		public List<DataQueueModel> GetQueueData()
 		{
 
@@ -242,10 +238,8 @@ namespace Work
 			while (requests_to_send.Count > 0)
 			{
 				DataQueueRequest request = requests_to_send.Dequeue();
-				DataQueueModel m;
-				TechnicianProjectRequest data = (TechnicianProjectRequest)request.Data;
-				m = new DataQueueModel(data.IdProject, data.Date, data.Time.ToString());
-				ret.Add(m);
+				TechnicianProjectRequest data = request.Data;
+				ret.Add(new DataQueueModel(data.IdProject, data.Date, data.Time.ToString()));
 			}
 
 			return ret;
@@ -273,7 +267,7 @@ namespace Work
 				{
 					DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);
 				}
-				var resultWT = DbSqliteManager.Instance.InsertTechnicianProjectModel(modelRequest);
+				DbSqliteManager.Instance.InsertTechnicianProjectModel(modelRequest);
 				DbSqliteManager.Instance.InsertWorkData(Mission);
 			}
 			await SendWorkDataUpdateRemote(modelRequest).ConfigureAwait(false);
@@ -376,9 +370,6 @@ namespace Work
 			lock (_lockQueues)
 			{
 				DataQueueRequest request = new DataQueueRequest() { Action = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_ACTION.TECHNICIANPROJECT_UPDATE, Data = modelRequest };
-				// Reading Id makes the request set its Id before it is stored. The Id is later
-				// used to match queue copies.
-				string id = request.Id;  //force to set Id
 				// Inserted into SQLite before the in-memory enqueue, so a crash after this point
 				// still leaves the request on disk.
 				DbSqliteManager.Instance.InsertDataQueueModel(request);
@@ -495,7 +486,7 @@ namespace Work
 											// next load.
 											request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.WORKING;
 											DbSqliteManager.Instance.InsertDataQueueModel(request);
-											var data = (TechnicianProjectRequest)requestPeek.Data;
+											var data = requestPeek.Data;
 											Outcome<TechnicianProjectResponse, WorkException> outcome = await remote.SendTechnicianProjectWork(data);
 											switch (outcome.Event)
 											{
@@ -510,29 +501,29 @@ namespace Work
 														if (this.Mission == null)
 															this.Mission = new WorkDataModel() { WorkToSend = new List<TechnicianProjectRequest>(), WorkSent = new List<TechnicianProjectRequest>() };
 														// sposto la missione in stato inviato
-														this.Mission.WorkToSend.Remove((TechnicianProjectRequest)data);
+														this.Mission.WorkToSend.Remove(data);
 														data.Sent = true;
 														data.UpdatedDate = DateTime.Now.ToDbDate();
 														data.UpdatedTime = DateTime.Now.ToDbTimeString();
-														this.Mission.WorkSent.Add((TechnicianProjectRequest)data);
+														this.Mission.WorkSent.Add(data);
 														// Salvataggio in db locale
 														DbSqliteManager.Instance.InsertDataQueueModel(request);
 														// As in SendWorkDataUpdate, a new entry's row is replaced by its local Id.
-														var currentWork = data.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(((TechnicianProjectRequest)data).IdTechnicianProject);
+														var currentWork = data.IdTechnicianProject == 0 ? null : DbSqliteManager.Instance.SelectTechnicianProjectRequest(data.IdTechnicianProject);
 														if (currentWork != null)
 														{
 															DbSqliteManager.Instance.DeleteTechnicianProjectModel(currentWork.IdTechnicianProject);
 														}
-														var result = DbSqliteManager.Instance.InsertTechnicianProjectModel(data);
+														DbSqliteManager.Instance.InsertTechnicianProjectModel(data);
 														DbSqliteManager.Instance.InsertWorkData(this.Mission);
 													}
 
-													App.TrackActivity("STATE CHANGED", $"OK - idTechnician:{((TechnicianProjectRequest)data).IdTechnician.ToString()} idProcessing:{((TechnicianProjectRequest)data).IdProcessing.ToString()} IdProject:{((TechnicianProjectRequest)data).IdProject.ToString()} idResource: {((TechnicianProjectRequest)data).IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
+													App.TrackActivity("STATE CHANGED", $"OK - idTechnician:{data.IdTechnician.ToString()} idProcessing:{data.IdProcessing.ToString()} IdProject:{data.IdProject.ToString()} idResource: {data.IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
 													break;
 												case OutcomeEvents.error:
 													// manage fail
-													request.SetError((WorkException)outcome.Error);
-													App.TrackActivity("STATE NOT CHANGED", $"ERR - idTechnician:{((TechnicianProjectRequest)data).IdTechnician.ToString()} idProcessing:{((TechnicianProjectRequest)data).IdProcessing.ToString()} IdProject:{((TechnicianProjectRequest)data).IdProject.ToString()} idResource: {((TechnicianProjectRequest)data).IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
+													request.SetError(outcome.Error);
+													App.TrackActivity("STATE NOT CHANGED", $"ERR - idTechnician:{data.IdTechnician.ToString()} idProcessing:{data.IdProcessing.ToString()} IdProject:{data.IdProject.ToString()} idResource: {data.IdResource.ToString()} TIME:{DateTime.Now.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}", "SendData");
 													// Store request as TOSEND
 													request.State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.TOSEND;
 													break;

@@ -9,10 +9,10 @@ namespace Work
         public int Action { get; set; }
         public int State { get; set; }
         /// <summary>
-        /// States 2 and 3 both count as finished; SetError sets 3, so a failed send is also
+        /// COMPLETED and ERROR both count as finished; SetError sets ERROR, so a failed send is also
         /// completed and is not retried by state alone.
         /// </summary>
-        public bool Completed => State == 2 || State == 3;
+        public bool Completed => State == (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.COMPLETED || State == (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.ERROR;
         public string SendException { get; set; }
 
         public DataQueueRequest()
@@ -25,7 +25,7 @@ namespace Work
         public void SetError(Exception e)
         {
             SendException = e.Message;
-            State = 3;
+            State = (int)DataQueueInfo.EN_DATAQUEUE_REQUEST_STATE.ERROR;
         }
         /// <summary>
         /// Action is stored as an int; SaveEnum and GetEnum convert between it and the enum.
