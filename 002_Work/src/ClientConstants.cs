@@ -52,10 +52,6 @@ namespace Work
                     /// 201 counts as failure.
                     /// </summary>
                     public const int Ok = 200;
-                    /// <summary>
-                    /// LoginException and ParameterException map 400 to invalidData using the
-                    /// literal value, not this constant.
-                    /// </summary>
                     public const int Malformed = 400;
                 }
 

@@ -46,7 +46,7 @@ namespace Work
         {
             // Only 400 becomes invalidData. Every other status, including 401 and 500, becomes
             // generic with the remote reason phrase.
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Login.Resource.StatusCode.Malformed)
                 return new LoginException(LoginException.Types.invalidData, exception.Message);
             return new LoginException(LoginException.Types.generic, exception.Message);
         }

@@ -37,7 +37,7 @@ namespace Work
         public static ParameterException FromRemoteException(RemoteException exception)
         {
             // 400 maps to invalidData; any other status maps to generic.
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Parameter.Resource.StatusCode.Malformed)
                 return new ParameterException(ParameterException.Types.invalidData, exception.Message);
             return new ParameterException(ParameterException.Types.generic, exception.Message);
         }

@@ -36,7 +36,7 @@ namespace Work
 
         public static ProcessingException FromRemoteException(RemoteException exception)
         {
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Processing.Resource.StatusCode.Malformed)
                 return new ProcessingException(ProcessingException.Types.invalidData, exception.Message);
             return new ProcessingException(ProcessingException.Types.generic, exception.Message);
         }

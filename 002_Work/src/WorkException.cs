@@ -36,7 +36,7 @@ namespace Work
 
         public static WorkException FromRemoteException(RemoteException exception)
         {
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Processing.Resource.StatusCode.Malformed)
                 return new WorkException(WorkException.Types.invalidData, exception.Message);
             return new WorkException(WorkException.Types.generic, exception.Message);
         }
