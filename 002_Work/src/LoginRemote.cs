@@ -39,12 +39,12 @@ namespace Work
                 {
                     // An empty body deserializes to null, so reading Root throws
                     // NullReferenceException, which is reported as invalidData.
-                    var obj = JsonConvert.DeserializeObject<LoginModelResponse>(content).Root;
+                    var technician = JsonConvert.DeserializeObject<LoginModelResponse>(content).Root;
                     // The user is stored locally before success is returned; a storage failure
                     // falls to the generic branch.
-                    DbSqliteManager.Instance.InsertLoginModel(obj);
+                    DbSqliteManager.Instance.InsertLoginModel(technician);
                     return new Outcome<TechnicianModel, LoginException>(
-                                obj
+                                technician
                                 );
                 }
                 else

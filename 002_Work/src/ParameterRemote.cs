@@ -44,12 +44,12 @@ namespace Work
                 // Only exactly 200 counts as success.
                 if (response.IsSuccessStatusCode && statusCode == parameterSuccessCode)
                 {
-                    // An empty body gives a null obj, so the Root access below throws
+                    // An empty body gives a null parameterResponse, so the Root access below throws
                     // NullReferenceException, reported as invalidData. A null Root instead yields
                     // a successful outcome with a null list.
-                    var obj = JsonConvert.DeserializeObject<ParameterModelResponse>(content);
+                    var parameterResponse = JsonConvert.DeserializeObject<ParameterModelResponse>(content);
                     return new Outcome<List<ParameterDataModel>, ParameterException>(
-                                obj.Root?.ParameterList
+                                parameterResponse.Root?.ParameterList
                                 );
                 }
                 else
@@ -127,11 +127,11 @@ namespace Work
                 var content = await response.Content.ReadAsStringAsync();
                 if (response.IsSuccessStatusCode && statusCode == parameterSuccessCode)
                 {
-                    // Here obj is null-checked too, so an empty body yields a successful outcome
+                    // Here appResponse is null-checked too, so an empty body yields a successful outcome
                     // with null data rather than an error, unlike GetParameter.
-                    var obj = JsonConvert.DeserializeObject<AppModelResponse>(content);
+                    var appResponse = JsonConvert.DeserializeObject<AppModelResponse>(content);
                     return new Outcome<AppDataModel, ParameterException>(
-                                obj?.Root
+                                appResponse?.Root
                                 );
                 }
                 else
