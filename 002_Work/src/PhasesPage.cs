@@ -33,7 +33,7 @@ namespace Work
             frame.SetBinding(Frame.BackgroundColorProperty, "AssignedBackgroundColor");
             // Create a horizontal StackLayout holding the code and the description.
 
-            var asi = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
+            var codeDescriptionLayout = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
 
             var codephone = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), VerticalTextAlignment = TextAlignment.Center };
             // Every binding here resolves against the row item set as the cell's BindingContext.
@@ -71,23 +71,23 @@ namespace Work
                 Default = descriptionother,
             };
 
-            asi.Children.Add(code);
-            asi.Children.Add(description);
+            codeDescriptionLayout.Children.Add(code);
+            codeDescriptionLayout.Children.Add(description);
 
             // On phones the customer description uses Micro, which is smaller than the Small used
             // for the code and description. Other idioms use Medium.
-            var desccosApple = new Label { HorizontalOptions = LayoutOptions.Start, FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)), HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
-            desccosApple.SetBinding(Label.TextProperty, new Binding("DescriptionCustomer", stringFormat: "{0}"));
-            desccosApple.SetBinding(Label.TextColorProperty, new Binding("AssignedTextColor"));
-            var desccosAndroid = new Label { HorizontalOptions = LayoutOptions.Start, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)), HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
-            desccosAndroid.SetBinding(Label.TextProperty, new Binding("DescriptionCustomer", stringFormat: "{0}"));
-            desccosAndroid.SetBinding(Label.TextColorProperty, new Binding("AssignedTextColor"));
+            var descriptionCustomerPhone = new Label { HorizontalOptions = LayoutOptions.Start, FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)), HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
+            descriptionCustomerPhone.SetBinding(Label.TextProperty, new Binding("DescriptionCustomer", stringFormat: "{0}"));
+            descriptionCustomerPhone.SetBinding(Label.TextColorProperty, new Binding("AssignedTextColor"));
+            var descriptionCustomerOther = new Label { HorizontalOptions = LayoutOptions.Start, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)), HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
+            descriptionCustomerOther.SetBinding(Label.TextProperty, new Binding("DescriptionCustomer", stringFormat: "{0}"));
+            descriptionCustomerOther.SetBinding(Label.TextColorProperty, new Binding("AssignedTextColor"));
 
-            var desccos = new OnIdiom<Label>
+            var descriptionCustomer = new OnIdiom<Label>
             {
-                Phone = desccosApple,
-                Desktop = desccosAndroid,
-                Default = desccosAndroid,
+                Phone = descriptionCustomerPhone,
+                Desktop = descriptionCustomerOther,
+                Default = descriptionCustomerOther,
             };
 
             var image = new Image
@@ -102,10 +102,10 @@ namespace Work
 
             // Position grid members
 
-            grid.Children.Add(asi, 0, 0);
+            grid.Children.Add(codeDescriptionLayout, 0, 0);
             // Adding a child at row 1 creates the second auto-sized row. The first row holds the
             // code and description, and the second holds the customer description.
-            grid.Children.Add(desccos, 0, 1);
+            grid.Children.Add(descriptionCustomer, 0, 1);
 
             // The arguments are left, right, top and bottom, with right and bottom exclusive. So
             // the image fills column 1 only and spans rows 0 and 1, staying beside both text

@@ -28,7 +28,7 @@ namespace Work
         public async Task GoToManualWorkPage()
         {
             INavigation nav = _view.CurrentPage.Navigation;
-            TechnicianProjectRequest d = new TechnicianProjectRequest
+            TechnicianProjectRequest request = new TechnicianProjectRequest
             {
                 IdTechnician = SessionManager.Instance.Technician.IdTechnician,
                 IdProcessing = SessionManager.Instance.SelectedProcessingData.IdProcessing,
@@ -44,7 +44,7 @@ namespace Work
             };
             // Opens the manual page in insert mode, since false means no existing record is being
             // updated.
-            await nav.PushSingleAsync(new ManualWorkPage(d, false), true).ConfigureAwait(false);
+            await nav.PushSingleAsync(new ManualWorkPage(request, false), true).ConfigureAwait(false);
         }
 
         public async Task GoToTimerWorkPage()

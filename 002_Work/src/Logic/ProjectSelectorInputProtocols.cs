@@ -32,7 +32,7 @@ namespace Work.Logic
     public interface IProjectSelectorRouter
     {
         Task GoBack();
-        Task GoToSelectProjectPage();
+        Task GoToScanPage();
     }
 
     public interface IProjectSelectorView

@@ -52,7 +52,7 @@ namespace Work.Logic
 
         public void ActionGoToScanWorkPage()
         {
-            _router.GoToSelectProjectPage();
+            _router.GoToScanPage();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Work.Logic
             await _view.CurrentPage.Navigation.PopAsync(true).ConfigureAwait(false);
         }
 
-        public async Task GoToSelectProjectPage()
+        public async Task GoToScanPage()
         {
             await _view.CurrentPage.Navigation.PushSingleAsync(new ScanPage(), true).ConfigureAwait(false);
         }
