@@ -133,7 +133,7 @@ internal class PhasesPageViewBinder: BaseViewModel, IPhasesView
     
     public bool IsUpdateButtonVisible => false;
 
-    public string BackImageSource => $"previous.png";
+    public string BackImageSource => "previous.png";
 
     public string TechnicianInfoText => $"{SessionManager.Instance.Technician.IdTechnician} | {SessionManager.Instance.Technician.Lastname}";
 

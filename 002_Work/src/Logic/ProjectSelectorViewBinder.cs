@@ -37,7 +37,7 @@ namespace Work.Logic
             // First throws if the selected project is no longer in ProjectDetails, so the session
             // must hold a selected detail before this runs.
             var selectedProject = SessionManager.Instance.ProjectDetails.First(m => m.IdProject == SessionManager.Instance.SelectedProjectDetail.IdProject);
-            SelectedResourceText = string.Concat(selectedProject.CodeProject, " | ", selectedProject.DescriptionProject);
+            SelectedResourceText = selectedProject.CodeProject + " | " + selectedProject.DescriptionProject;
             OnPropertyChanged("SelectedResourceText");
             // Collapses the scans to one row per processing step; the description comes from the
             // first scan of each group, e.g. five scans over steps 3 and 7 give two rows.
@@ -163,11 +163,11 @@ namespace Work.Logic
             }                
             // Writing the item back into its own slot raises a Replace notification for that row.
             ProjectList[ProjectList.IndexOf(item)] = item;
-            var foo = ProjectList;
+            var items = ProjectList;
             // Setting null and then the same collection raises two ProjectList changes, forcing
             // the view to rebind and pick up the changed IsSelected values.
             ProjectList = null;
-            ProjectList = foo;
+            ProjectList = items;
         }
 
         #endregion

@@ -61,7 +61,6 @@ namespace Work.Logic
                 return false;
             });
 
-            var isWPF = WPFControl.IsWPF;
         }
 
         protected override void OnDisappearing()

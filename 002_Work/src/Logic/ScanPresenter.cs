@@ -65,7 +65,7 @@ namespace Work.Logic
                 {
                     Console.WriteLine(string.Format("Updating job {0} | {1}", matchingItems.First().IdProcessingProjectDetail, matchingItems.First().DetailCode ));
                     // The quantity is parsed with the device's current culture.
-                    ScanDataList[ScanDataList.IndexOf(matchingItems.First())].QuantityVerified = int.Parse($@"{parsedData[1]}", NumberStyles.Integer, CultureInfo.CurrentCulture);
+                    ScanDataList[ScanDataList.IndexOf(matchingItems.First())].QuantityVerified = int.Parse(parsedData[1], NumberStyles.Integer, CultureInfo.CurrentCulture);
                     _interactor.UpdateProcessingProjectDetail(ScanDataList[ScanDataList.IndexOf(matchingItems.First())]);
                     LastScan = ScanDataList[ScanDataList.IndexOf(matchingItems.First())];
                 }
@@ -99,7 +99,7 @@ namespace Work.Logic
                         var selectedJob = jobOrder.First(j => j.JobOrder == selectedOrder);
                         Console.WriteLine(string.Format("Selected job order: {0} | job id: {1}", selectedOrder, selectedJob.IdProcessingProjectDetail));
 
-                        selectedJob.QuantityVerified = int.Parse($@"{parsedData[1]}", NumberStyles.Integer, CultureInfo.CurrentCulture);                        
+                        selectedJob.QuantityVerified = int.Parse(parsedData[1], NumberStyles.Integer, CultureInfo.CurrentCulture);                        
                         _interactor.UpdateProcessingProjectDetail(selectedJob);
                         ScanDataList.First(m => m.IdProcessingProjectDetail == selectedJob.IdProcessingProjectDetail).QuantityVerified = selectedJob.QuantityVerified;
                         LastScan = ScanDataList.First(m => m.IdProcessingProjectDetail == selectedJob.IdProcessingProjectDetail);
@@ -108,7 +108,7 @@ namespace Work.Logic
                     else
                     {
                         var firstJob = jobOrder.First();
-                        firstJob.QuantityVerified = int.Parse($@"{parsedData[1]}", NumberStyles.Integer, CultureInfo.CurrentCulture);
+                        firstJob.QuantityVerified = int.Parse(parsedData[1], NumberStyles.Integer, CultureInfo.CurrentCulture);
                         _interactor.UpdateProcessingProjectDetail(firstJob);
                         ScanDataList[ScanDataList.IndexOf(jobOrder.First())].QuantityVerified = firstJob.QuantityVerified;                        
                         LastScan = ScanDataList[ScanDataList.IndexOf(jobOrder.First())];
