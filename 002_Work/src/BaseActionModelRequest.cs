@@ -27,7 +27,7 @@ namespace Work
         [JsonProperty("response")]
         public string Response { get; set; }
         [JsonProperty("message")]
-        public string Media { get; set; }
+        public string Message { get; set; }
         [JsonProperty("date")]
         public int? DateInt { get; set; }
         [JsonProperty("time")]

@@ -84,15 +84,13 @@ namespace Work
                         else if (versionCurrent.CompareTo(versionBackend) == 0)
                         {
                             var buildCurrent = Xamarin.Essentials.AppInfo.BuildString;
-                            var buildCurrentInt = 0;
+                            var buildBackendInt = 0;
                             // Failed parses leave 0, so an unreadable build compares as 0.
-                            int.TryParse(Build, out buildCurrentInt);
-                            var buildBackend = 0;
-                            int.TryParse(buildCurrent, out buildBackend);
+                            int.TryParse(Build, out buildBackendInt);
+                            var buildCurrentInt = 0;
+                            int.TryParse(buildCurrent, out buildCurrentInt);
 
-                            // Despite the names, buildCurrentInt holds the backend build and
-                            // buildBackend the installed build, so this is backend > installed.
-                            return buildCurrentInt > buildBackend;
+                            return buildBackendInt > buildCurrentInt;
                         }
                     }
                 }

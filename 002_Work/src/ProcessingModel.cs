@@ -14,7 +14,7 @@ namespace Work
         /// <summary>
         /// Sets only Action and IdTechnician; token and app come from the base constructor.
         /// </summary>
-        public static ProcessingModelsRequest GenerateLoginRequest(string action, int idTechnician)
+        public static ProcessingModelsRequest GenerateProcessingRequest(string action, int idTechnician)
         {
             return new ProcessingModelsRequest()
             {

@@ -25,7 +25,7 @@ namespace Work
 
         public Task<Outcome<List<ProcessingModel>, ProcessingException>> GetProcessingList(TechnicianModel technicianModel)
         {
-            return Send(() => ProcessingModelsRequest.GenerateLoginRequest(ClientConstants.Processing.Action, technicianModel.IdTechnician),
+            return Send(() => ProcessingModelsRequest.GenerateProcessingRequest(ClientConstants.Processing.Action, technicianModel.IdTechnician),
                 content => JsonConvert.DeserializeObject<ProcessingModelResponse>(content).Root.ProcessingModelList, ProcessingError);
         }
 
