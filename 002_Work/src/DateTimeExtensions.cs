@@ -21,8 +21,7 @@ namespace Work
             {
                 // An invalid month or day, or non-digits, throws here and falls to the readable
                 // fallback text.
-                DateTime temp = new DateTime(int.Parse(year), int.Parse(month), int.Parse(day));
-                return temp.ToString("D");    
+                return new DateTime(int.Parse(year), int.Parse(month), int.Parse(day)).ToString("D");    
             }
             catch (Exception)
             {
@@ -43,8 +42,7 @@ namespace Work
             string year = date.Substring(0, 4);
             try
             {
-                DateTime temp = new DateTime(int.Parse(year), int.Parse(month), int.Parse(day));
-                return temp.ToString("d", CultureInfo.CurrentCulture);
+                return new DateTime(int.Parse(year), int.Parse(month), int.Parse(day)).ToString("d", CultureInfo.CurrentCulture);
             }
             catch (Exception)
             {
@@ -194,8 +192,7 @@ namespace Work
                 string hh = time.Substring(0, 2);
                 try
                 {
-                    var tdata = new TimeSpan(int.Parse(hh), int.Parse(mm), int.Parse(ss));
-                    return tdata.ToString("c", CultureInfo.CurrentCulture);
+                    return new TimeSpan(int.Parse(hh), int.Parse(mm), int.Parse(ss)).ToString("c", CultureInfo.CurrentCulture);
                 }
                 catch (Exception)
                 {
@@ -206,8 +203,7 @@ namespace Work
             {
                 if (time.Equals("0"))
                 {
-                    var tdata = TimeSpan.Zero;
-                    return tdata.ToString("c", CultureInfo.CurrentCulture);
+                    return TimeSpan.Zero.ToString("c", CultureInfo.CurrentCulture);
                 }
                 return null; // dati incompleti
             }

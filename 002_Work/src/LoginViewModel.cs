@@ -10,13 +10,11 @@ namespace Work
         public string Pin { get; set; }
         public LoginModelRequest GenerateLoginRequest(string action)
         {
-            LoginModelRequest request = new LoginModelRequest
+            return new LoginModelRequest
             {
                 Action = action,
                 Pin = this.Pin
             };
-
-            return request;
         }
     }
 }

@@ -114,9 +114,8 @@ namespace Work
                 foreach (RealmDictionary dic in PauseTimes)
                 {
                     DateTime restart = DateTime.Parse(dic.Value, CultureInfo.InvariantCulture);
-                    DateTime pause = DateTime.Parse(dic.Key, CultureInfo.InvariantCulture); ;
-                    TimeSpan temp = restart.Subtract(pause);
-                    res = res.Add(temp);
+                    DateTime pause = DateTime.Parse(dic.Key, CultureInfo.InvariantCulture);
+                    res = res.Add(restart.Subtract(pause));
                 }
                 return res;
             }
@@ -130,10 +129,9 @@ namespace Work
             foreach (RealmDictionary dic in PauseTimes)
             {
                 DateTime restart = DateTime.Parse(dic.Value, CultureInfo.InvariantCulture);
-                DateTime pause = DateTime.Parse(dic.Key, CultureInfo.InvariantCulture); ;
-               double temp = restart.Subtract(pause).TotalMinutes;
+                DateTime pause = DateTime.Parse(dic.Key, CultureInfo.InvariantCulture);
                 // Time is truncated to whole minutes: a 4.9-minute break is stored as 4.
-                list.Add(new TechnicianBreakModel() {Start = pause.ToDbTimeString(),End = restart.ToDbTimeString(), Time=(int)temp });
+                list.Add(new TechnicianBreakModel() {Start = pause.ToDbTimeString(),End = restart.ToDbTimeString(), Time=(int)restart.Subtract(pause).TotalMinutes });
             }
             return list;
         }
@@ -170,10 +168,10 @@ namespace Work
                 return;
             // Writing and parsing with the invariant culture keeps stored strings readable
             // whatever the device culture.
-            var restartString = PauseDateTime.Value.DateTime.ToString(CultureInfo.InvariantCulture);
-            var pauseString = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
+            var pauseString = PauseDateTime.Value.DateTime.ToString(CultureInfo.InvariantCulture);
+            var restartString = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
             if (PauseTimes == null) PauseTimes = new List<RealmDictionary>();
-            PauseTimes.Add(new RealmDictionary() {Key= restartString,Value= pauseString });
+            PauseTimes.Add(new RealmDictionary() {Key= pauseString,Value= restartString });
             WorkPaused = false;
             DbSqliteManager.Instance.InsertWorkTimerData(this);
         }
@@ -186,7 +184,7 @@ namespace Work
             // is set, because Resume returns early on completed timers.
             if (WorkPaused) Resume();
             var workData = SessionManager.Instance.LoadWorkData();
-            EndTime = (DateTimeOffset)DateTime.UtcNow;
+            EndTime = DateTime.UtcNow;
             WorkCompleted = true;
             workData.IsWorking = false;
             DbSqliteManager.Instance.InsertWorkData(workData);
