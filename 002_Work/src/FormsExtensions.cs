@@ -15,17 +15,17 @@ namespace Work
             if (nav.NavigationStack.Count > 0)
             {
                 Type lastStackPageType = nav.NavigationStack[nav.NavigationStack.Count - 1].GetType();
-                Type pageTypo = page.GetType();
+                Type pageType = page.GetType();
                 // A NavigationPage wrapper is compared by its root page type, so a wrapped and an
                 // unwrapped page of the same type count as equal.
                 if (lastStackPageType == typeof(NavigationPage))
                 {
                     lastStackPageType = ((NavigationPage)nav.NavigationStack[nav.NavigationStack.Count - 1]).RootPage?.GetType();
                 }
-                if (pageTypo == typeof(NavigationPage))
-                    pageTypo = ((NavigationPage)page).RootPage?.GetType();
+                if (pageType == typeof(NavigationPage))
+                    pageType = ((NavigationPage)page).RootPage?.GetType();
 
-                if (pageTypo == lastStackPageType)
+                if (pageType == lastStackPageType)
                     return; //if is the same a PushAsync - do nothing
             }
             await nav.PushAsync(page, animated);
@@ -39,15 +39,15 @@ namespace Work
             if (nav.ModalStack.Count > 0)
             {
                 Type lastStackPageType = nav.ModalStack[nav.ModalStack.Count - 1].GetType();
-                Type pageTypo = page.GetType();
+                Type pageType = page.GetType();
                 if (lastStackPageType == typeof(NavigationPage))
                 {
                     lastStackPageType = ((NavigationPage)nav.ModalStack[nav.ModalStack.Count - 1]).RootPage?.GetType();
                 }
-                if (pageTypo == typeof(NavigationPage))
-                    pageTypo = ((NavigationPage)page).RootPage?.GetType();
+                if (pageType == typeof(NavigationPage))
+                    pageType = ((NavigationPage)page).RootPage?.GetType();
 
-                if (pageTypo == lastStackPageType)
+                if (pageType == lastStackPageType)
                     return; //if is the same a PushAsync - do nothing
             }
             await nav.PushModalAsync(page);
@@ -60,7 +60,7 @@ namespace Work
         /// </summary>
         public static int? StackFindIndex(this INavigation nav, Page page)
         {
-            Type pageTypo = page.GetType();
+            Type pageType = page.GetType();
             int? foundIndex = null;
 
             for (int i = 0; i < nav.NavigationStack.Count; i++)
@@ -70,10 +70,10 @@ namespace Work
                 {
                     stackPageType = ((NavigationPage)nav.NavigationStack[i]).RootPage?.GetType();
                 }
-                if (pageTypo == typeof(NavigationPage))
-                    pageTypo = ((NavigationPage)page).RootPage?.GetType();
+                if (pageType == typeof(NavigationPage))
+                    pageType = ((NavigationPage)page).RootPage?.GetType();
 
-                if (pageTypo == stackPageType)
+                if (pageType == stackPageType)
                 {
                     foundIndex = i; // last one found
                 }
